@@ -1,0 +1,9 @@
+namespace TorvoDor.GameLibrary
+{
+    public enum ManagerStatus
+    {
+        Running,
+        Stopped,
+        Paused
+    }
+}

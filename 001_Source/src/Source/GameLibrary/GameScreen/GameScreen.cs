@@ -1,0 +1,13 @@
+namespace TorvoDor.GameLibrary
+{
+    public delegate void ScreenStateChangedEventHandler(object sender, ScreenStateChangedEventArgs e);
+
+    public enum ScreenState
+    {
+        Active,
+        Inactive,
+        DrawOnly,
+        UpdateOnly,
+        Closed
+    }
+}

@@ -1,0 +1,4 @@
+namespace TorvoDor.GameLibrary
+{
+    public delegate void ValueChangedEventHandler(object sender, ValueChangedEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace TorvoDor.AstroSmash
+{
+  public enum SafeAreaObjectType
+  {
+    BorderObject,
+    InnerTextureObject,
+    InnerFontObject
+  }
+}

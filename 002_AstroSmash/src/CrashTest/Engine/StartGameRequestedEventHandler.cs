@@ -1,0 +1,4 @@
+namespace TorvoDor.AstroSmash
+{
+  public delegate void StartGameRequestedEventHandler(object sender, StartGameRequestedEventArgs e);
+}

@@ -1,0 +1,15 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using TorvoDor.GameLibrary;
+
+namespace TorvoDor.AstroSmash
+{
+  public enum UpgradeType
+  {
+    Missile,
+    Scope,
+    RapidFire,
+    BulletBurst,
+    None
+  }
+}

@@ -1,0 +1,8 @@
+namespace TorvoDor.AstroSmash
+{
+  public enum WaveType
+  {
+    Space,
+    City
+  }
+}

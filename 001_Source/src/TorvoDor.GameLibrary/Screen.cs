@@ -49,7 +49,7 @@ namespace TorvoDor.GameLibrary
 
         public virtual bool CanDraw
         {
-            get { return State == ScreenState.Active || State == ScreenState.DrawOnly; }            
+            get { return State == ScreenState.Active || State == ScreenState.DrawOnly || State == ScreenState.InputDisabled || State == ScreenState.TransitionOn; }            
         }
 
         public virtual bool CanUpdate

@@ -82,7 +82,7 @@ namespace TorvoDor.GameLibrary
             }
 
             gameObject2D = null;
-            foreach (var currentGameObject in this.gameObjects)
+            foreach (GameObject2D currentGameObject in this.gameObjects)
             {
                 if (Helpers.AreObjectsCollided(currentGameObject, gameObject))
                 {
@@ -133,7 +133,7 @@ namespace TorvoDor.GameLibrary
             }
 
             gameObject2D = null;
-            foreach (var currentGameObject in this.gameObjects)
+            foreach (GameObject2D currentGameObject in this.gameObjects)
             {
                 if (Helpers.AreObjectsCollided(currentGameObject, gameObject3D))
                 {

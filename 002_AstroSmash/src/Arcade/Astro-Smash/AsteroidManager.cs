@@ -97,7 +97,7 @@ namespace TorvoDor.AstroSmash
 		/// </summary>
 		public override void Draw( GameTime gameTime )
 		{
-			if ( status == ManagerStatus.Updating )
+			if ( status == ManagerStatus.Running )
 			{
 				// Draws each visible asteroid in the collection
 				foreach ( AsteroidObject asteroid in gameObjects )
@@ -141,7 +141,7 @@ namespace TorvoDor.AstroSmash
 		{
 			base.Update( gameTime );
 
-			if ( status == ManagerStatus.Updating )
+			if ( status == ManagerStatus.Running )
 			{
 				// Iterate through all available asteroids, and update their position
 				// using the velocity and direction properties.

@@ -37,7 +37,7 @@ namespace TorvoDor.AstroSmash
 
         public override void Draw( GameTime gameTime )
         {
-            if ( status == ManagerStatus.Active )
+            if ( status == ManagerStatus.Running )
             {
                 game.SpriteBatch.Begin( );
 
@@ -55,7 +55,7 @@ namespace TorvoDor.AstroSmash
         public override void Update( GameTime gameTime )
         {
             base.Update( gameTime );
-            if ( status == ManagerStatus.Active )
+            if ( status == ManagerStatus.Running )
             {
                 for ( int i = this.gameObjects.Count - 1; i >= 0; i-- )
                 {

@@ -41,7 +41,7 @@ namespace TorvoDor.AstroSmash
             int left = leftMargin;
             int right = leftMargin + width;
 
-            gameScreenCoordinates2D = new ScreenCoordinates(top, left, bottom, right);
+            gameScreenCoordinates2D = new ScreenCoordinates(top, left, bottom, right, false);
             gameScreenCoordinates3D = gameScreenCoordinates2D.GetScreenCoordinatesFor3DObjects(game.ScreenCoordinates2D.Width, game.ScreenCoordinates2D.Height);
 
             cityHealthLevelIndicatorTexture = game.Content.Load<Texture2D>("Images/CityHealthLevelIndicator");
@@ -51,7 +51,7 @@ namespace TorvoDor.AstroSmash
             cityHealthLevel = initialCityHealthLevel;
             cityHealthLevelIndicatorScale = game.GameScaleVector2;
 
-            scoreBoardCoordinates = new ScreenCoordinates(139, 213, 940, 608);
+            scoreBoardCoordinates = new ScreenCoordinates(139, 213, 940, 608, false);
 
             difficulty = 0f;
 
@@ -3382,7 +3382,7 @@ namespace TorvoDor.AstroSmash
                         ExplodeAsteroidObject(asteroidObject, false);
                     }
                 }
-                else if (this.asteroidManager.IsCollision(asteroidObject, ref fracturedAsteroidObject))
+                else if (this.asteroidManager.IsCollision(asteroidObject, out fracturedAsteroidObject))
                 {
                     AsteroidObject asteroidObject2 = null;
                     AsteroidObject firstAsteroid = null;
@@ -3499,7 +3499,7 @@ namespace TorvoDor.AstroSmash
         {
             FriendlyVehicleObject vehicle = friendlyVehicleManager.CreateGameObject() as FriendlyVehicleObject;
             float direction = RandomizationHelper.GetRandomSign();
-            FriendlyVehicleType type = (CurrentLevel.CurrentWave.Type == WaveType.City) ? FriendlyVehicleType.Asteroid : FriendlyVehicleType.Helicopter;
+            FriendlyVehicleType type = (CurrentLevel.CurrentWave.Type == WaveType.City) ? FriendlyVehicleType.Jet : FriendlyVehicleType.Satellite;
             friendlyVehicleManager.LaunchFriendlyVehicle(vehicle, new Vector2(3, 0), new Vector2(direction, 0), type);
         }
 

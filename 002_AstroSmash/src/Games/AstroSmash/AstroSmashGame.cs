@@ -1146,7 +1146,7 @@ namespace TorvoDor.AstroSmash
 
         private void mainScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)
         {
-            if (e.NewScreenState == ScreenState.Removing)
+            if (e.NewScreenState == ScreenState.Closed)
                 UnloadMainScreen();
         }
 
@@ -1166,7 +1166,7 @@ namespace TorvoDor.AstroSmash
 
         private void gameScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)
         {
-            if (e.NewScreenState == ScreenState.Removing)
+            if (e.NewScreenState == ScreenState.Closed)
                 UnloadGameScreen();
         }
 
@@ -1207,7 +1207,7 @@ namespace TorvoDor.AstroSmash
 
         private void pauseScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)
         {
-            if (e.NewScreenState == ScreenState.Removing)
+            if (e.NewScreenState == ScreenState.Closed)
                 UnloadPauseScreen();
         }
 
@@ -1237,7 +1237,7 @@ namespace TorvoDor.AstroSmash
 
         private void gameOverScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)
         {
-            if (e.NewScreenState == ScreenState.Removing)
+            if (e.NewScreenState == ScreenState.Closed)
                 UnloadGameOverScreen();
         }
 
@@ -1292,7 +1292,7 @@ namespace TorvoDor.AstroSmash
 
         private void selectLevelScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)
         {
-            if (e.NewScreenState == ScreenState.Removing)
+            if (e.NewScreenState == ScreenState.Closed)
                 UnloadSelectLevelScreen();
         }
 

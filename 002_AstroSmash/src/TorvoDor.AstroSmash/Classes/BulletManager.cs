@@ -30,7 +30,7 @@ namespace TorvoDor.AstroSmash
         /// </summary>
         /// <param name="gameTime">Game time.</param>
         public override void Draw(GameTime gameTime) {
-            if (status == ManagerStatus.Active) {
+            if (status == ManagerStatus.Running) {
                 game.SpriteBatch.Begin ();
                 foreach (GameObject2D gameObject in this.gameObjects) {
                     game.SpriteBatch.Draw (gameObject.Texture, gameObject.Position, null, Color.White, gameObject.Rotation, Vector2.Zero, gameObject.ObjectScale, SpriteEffects.None, 1.0f);
@@ -45,7 +45,7 @@ namespace TorvoDor.AstroSmash
         public override void Update(GameTime gameTime) {
             base.Update (gameTime);
             
-            if (status == ManagerStatus.Active) {
+            if (status == ManagerStatus.Running) {
                 for(int i=gameObjects.Count-1;i>=0;i--) {
                     BulletObject bulletObject = gameObjects[i] as BulletObject;
 

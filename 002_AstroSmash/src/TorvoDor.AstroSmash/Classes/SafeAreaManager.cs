@@ -56,7 +56,7 @@ namespace TorvoDor.AstroSmash
         public override void Draw(GameTime gameTime)
         {
            
-            if (this.status == ManagerStatus.Active)
+            if (this.status == ManagerStatus.Running)
             {
                 //Render InnerObject Texture
                 this.game.GraphicsDevice.SetRenderTarget(innerObjectRenderTarget);
@@ -69,7 +69,7 @@ namespace TorvoDor.AstroSmash
 
                     if (safeAreaObject != null)
                     {
-                        if (safeAreaObject.Type == SafeAreaObjectType.BorderTextureObject)
+                        if (safeAreaObject.Type == SafeAreaObjectType.BorderObject)
                             borderTexture = safeAreaObject.Texture;
                         else
                         {
@@ -117,13 +117,13 @@ namespace TorvoDor.AstroSmash
             base.Update(gameTime);
 
             
-            if (this.status == ManagerStatus.Active)
+            if (this.status == ManagerStatus.Running)
             {
                 for (int i = gameObjects.Count - 1; i >= 0; i--)
                 {
                     SafeAreaObject safeAreaObject = gameObjects[i] as SafeAreaObject;
 
-                    if (safeAreaObject != null && safeAreaObject.Type != SafeAreaObjectType.BorderTextureObject)
+                    if (safeAreaObject != null && safeAreaObject.Type != SafeAreaObjectType.BorderObject)
                     {                
                         int itemWidth = safeAreaObject.Type==SafeAreaObjectType.InnerTextureObject? (int)(safeAreaObject.Texture.Width * game.GameScaleVector2.X): (int)(safeAreaObject.Font.MeasureString(safeAreaObject.Text).X * game.GameScaleVector2.X);
                         int itemHeight = safeAreaObject.Type == SafeAreaObjectType.InnerTextureObject ? (int)(safeAreaObject.Texture.Height * game.GameScaleVector2.Y) : (int)(safeAreaObject.Font.MeasureString(safeAreaObject.Text).Y * game.GameScaleVector2.Y);
@@ -226,7 +226,7 @@ namespace TorvoDor.AstroSmash
             get {
                 foreach (SafeAreaObject safeAreaObject in gameObjects)
                 {
-                    if (safeAreaObject.Type == SafeAreaObjectType.BorderTextureObject)
+                    if (safeAreaObject.Type == SafeAreaObjectType.BorderObject)
                         return safeAreaObject.Texture;
                 }
                 return null;
@@ -234,7 +234,7 @@ namespace TorvoDor.AstroSmash
             set {
                 foreach (SafeAreaObject safeAreaObject in gameObjects)
                 {
-                    if (safeAreaObject.Type == SafeAreaObjectType.BorderTextureObject)
+                    if (safeAreaObject.Type == SafeAreaObjectType.BorderObject)
                         safeAreaObject.Texture = value;
                 }
             }

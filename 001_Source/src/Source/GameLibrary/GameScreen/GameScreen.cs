@@ -8,6 +8,12 @@ namespace TorvoDor.GameLibrary
         Inactive,
         DrawOnly,
         UpdateOnly,
-        Closed
+        Closed,
+        Hidden,
+        InputDisabled,
+        TransitionOn,
+        TransitionOff,
+        Paused,
+        MessageBoxActive
     }
 }

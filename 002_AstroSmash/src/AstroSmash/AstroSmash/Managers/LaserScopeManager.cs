@@ -29,7 +29,7 @@ namespace TorvoDor.AstroSmash
 
       public override void Draw(GameTime gameTime)
       {
-         if (status == ManagerStatus.Ok)
+         if (status == ManagerStatus.Running)
          {
             game.SpriteBatch.Begin();
 

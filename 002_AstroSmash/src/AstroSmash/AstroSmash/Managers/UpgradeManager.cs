@@ -43,7 +43,7 @@ namespace TorvoDor.AstroSmash
 
       public override void Draw(GameTime gameTime)
       {
-         if (status == ManagerStatus.Ok)
+         if (status == ManagerStatus.Running)
          {
             game.SpriteBatch.Begin();
             foreach (UpgradeObject gameObject in gameObjects)
@@ -89,7 +89,7 @@ namespace TorvoDor.AstroSmash
       {
          base.Update(gameTime);
 
-         if (status == ManagerStatus.Ok)
+         if (status == ManagerStatus.Running)
          {
             for (int i = gameObjects.Count - 1; i >= 0 ; i--)
             {

@@ -160,7 +160,7 @@ namespace TorvoDor.AstroSmash
 
         private void OnControllerLayoutRequested()
         {
-            if (State == ScreenState.Finished)
+            if (State == ScreenState.Active)
             {
                 if (ControllerLayoutRequested != null)
                 {

@@ -29,7 +29,7 @@ namespace TorvoDor.AstroSmash
         /// <param name="gameTime"></param>
         public override void  Draw(GameTime gameTime)
         {
-            if (status == ManagerStatus.Active)
+            if (status == ManagerStatus.Running)
             {
                 game.SpriteBatch.Begin();
 
@@ -52,7 +52,7 @@ namespace TorvoDor.AstroSmash
         {
             base.Update(gameTime);
 
-            if (status == ManagerStatus.Active)
+            if (status == ManagerStatus.Running)
             {
                 AcidDropObject acidDropObject;
 

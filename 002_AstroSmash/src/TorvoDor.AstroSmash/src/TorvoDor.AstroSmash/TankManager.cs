@@ -56,7 +56,7 @@ namespace TorvoDor.AstroSmash
         /// <param name="gameTime"></param>
         public override void Update(GameTime gameTime)
         {
-            if (status == ManagerStatus.Active)
+            if (status == ManagerStatus.Running)
             {
                 base.Update(gameTime);
 
@@ -271,7 +271,7 @@ namespace TorvoDor.AstroSmash
         /// <param name="gameTime"></param>
         public override void Draw(GameTime gameTime)
         {
-            if (status == ManagerStatus.Active)
+            if (status == ManagerStatus.Running)
             {
                 smokeTrailManager.Draw(gameTime);
 

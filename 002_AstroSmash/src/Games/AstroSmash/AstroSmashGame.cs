@@ -760,7 +760,7 @@ namespace TorvoDor.AstroSmash
         {
             PlayLoadScreenSound(loadScreenSound);
             if (gameScreen != null)
-                gameScreen.State = ScreenState.Hidden;
+                gameScreen.State = ScreenState.Paused;
 
             LoadPauseScreen();
         }

@@ -26,6 +26,7 @@ namespace AstroSmash.Tests
         public readonly AstroSmashGame AstroSmash;
         private readonly IEnumerator script;
         private IntPtr joystick;
+        private bool finished, exitExpected;
         private Exception failure;
         private int frame;
         private const int FrameLimit = 20000;
@@ -33,7 +34,9 @@ namespace AstroSmash.Tests
         static GameRun()
         {
             // the storage stand-in keeps its containers under the local application data: a folder of the tests'
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "astrosmash-tests-" + Environment.ProcessId));
+            // (the test run's own, which the games' processes inherit)
+            if (!(Environment.GetEnvironmentVariable("XDG_DATA_HOME") ?? "").Contains("astrosmash-tests"))
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "astrosmash-tests-" + Environment.ProcessId));
         }
 
         /// <summary>The save file the storage stand-in writes.</summary>
@@ -60,9 +63,11 @@ namespace AstroSmash.Tests
             using (Process process = Process.Start(start))
             {
                 Task<string> error = process.StandardError.ReadToEndAsync();
-                string output = process.StandardOutput.ReadToEnd();
-                Assert.True(process.WaitForExit(300000), "the game did not end in 5 minutes");
-                Assert.True(process.ExitCode == 0, output + error.Result);
+                Task<string> output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(300000))
+                    process.Kill();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, output.Result + error.Result);
             }
         }
 
@@ -80,9 +85,9 @@ namespace AstroSmash.Tests
                     Console.Error.WriteLine("failed at frame " + run.frame + ": " + run.failure);
                     return 1;
                 }
-                if (run.frame >= FrameLimit)
+                if (!run.finished && !run.exitExpected)
                 {
-                    Console.Error.WriteLine("the script did not end within " + FrameLimit + " frames");
+                    Console.Error.WriteLine("the game ended at frame " + run.frame + " before the script did");
                     return 1;
                 }
             }
@@ -96,7 +101,10 @@ namespace AstroSmash.Tests
                 if (joystick == IntPtr.Zero)
                     joystick = VirtualPad.Attach();
                 if (++frame >= FrameLimit || !script.MoveNext())
+                {
+                    finished = frame < FrameLimit;
                     Game.Exit();
+                }
             }
             catch (Exception e)
             {
@@ -172,6 +180,15 @@ namespace AstroSmash.Tests
             foreach (object step in Frames(3)) yield return step;
         }
 
+        /// <summary>From this action on, the game is to exit by itself, within the given frames.</summary>
+        public IEnumerable Exits(IEnumerable action, int frames = 300)
+        {
+            exitExpected = true;
+            foreach (object step in action) yield return step;
+            foreach (object step in Frames(frames)) yield return step;
+            throw new TimeoutException("the game did not exit");
+        }
+
         public IEnumerable Frames(int frames)
         {
             for (int i = 0; i < frames; i++)
@@ -225,15 +242,18 @@ namespace AstroSmash.Tests
             foreach (object step in Until(() => !Get<bool>(Screen<MainScreen>(), "isInitializingStep"), 120, "the main menu")) yield return step;
         }
 
-        /// <summary>Moves a menu down to an item and selects it with A.</summary>
-        public IEnumerable Choose(Screen screen, int index)
+        /// <summary>Moves a menu to an item and selects it with A (unless told not to).</summary>
+        public IEnumerable Choose(Screen screen, int index, bool select = true)
         {
             foreach (object step in Frames(10)) yield return step;
-            while (SelectedIndex(screen) < index)
-                foreach (object step in Press(Buttons.DPadDown)) yield return step;
-            while (SelectedIndex(screen) > index)
-                foreach (object step in Press(Buttons.DPadUp)) yield return step;
-            foreach (object step in Press(Buttons.A)) yield return step;
+            for (int presses = 0; SelectedIndex(screen) != index; presses++)
+            {
+                if (presses > 8)
+                    throw new TimeoutException("the menu did not reach item " + index);
+                foreach (object step in Press(SelectedIndex(screen) < index ? Buttons.DPadDown : Buttons.DPadUp)) yield return step;
+            }
+            if (select)
+                foreach (object step in Press(Buttons.A)) yield return step;
         }
 
         /// <summary>From the main menu: New Game, the city at the given index, and the level's first wave begun with A.</summary>
@@ -243,9 +263,16 @@ namespace AstroSmash.Tests
             foreach (object step in Until(() => Screen<SelectLevelScreen>() != null, 200, "city select")) yield return step;
             foreach (object step in Choose(Screen<SelectLevelScreen>(), city)) yield return step;
             foreach (object step in Until(() => Screen<GameScreen>() != null, 200, "the game screen")) yield return step;
+            foreach (object step in BeginLevel()) yield return step;
+        }
+
+        /// <summary>Begins the level on the game screen with A, and waits for the ship in place.</summary>
+        public IEnumerable BeginLevel()
+        {
             foreach (object step in Frames(10)) yield return step;
             foreach (object step in Press(Buttons.A)) yield return step;
             foreach (object step in Until(() => Phase(Screen<GameScreen>()) == "Space", 900, "the first wave")) yield return step;
+            foreach (object step in Until(() => !Get<bool>(Screen<GameScreen>(), "isReachSpaceAnimationRunning"), 600, "the ship in place")) yield return step;
         }
 
         public static string Phase(GameScreen screen)

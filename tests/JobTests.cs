@@ -7,6 +7,7 @@ using TorvoDor.AstroSmash;
 using TorvoDor.GameLibrary;
 using TorvoDor.GameLibrary.Controls;
 using Xunit;
+using MessageBox = TorvoDor.AstroSmash.MessageBox;
 
 namespace AstroSmash.Tests
 {
@@ -82,7 +83,6 @@ namespace AstroSmash.Tests
             foreach (object step in run.ToLevel()) yield return step;
             GameScreen game = run.Screen<GameScreen>();
             TankObject tank = GameRun.Get<TankObject>(game, "tank");
-            foreach (object step in run.Until(() => !GameRun.Get<bool>(game, "isReachSpaceAnimationRunning"), 600, "the ship in place")) yield return step;
 
             float x = tank.Position.X;
             foreach (object step in run.Steer(-1f, 20)) yield return step;
@@ -128,6 +128,290 @@ namespace AstroSmash.Tests
             game.AsteroidsRemaining = 0;
             foreach (object step in run.Until(() => game.CurrentLevel.CurrentWave.WaveNumber == 2, 60, "wave 2")) yield return step;
             Assert.Equal(35, game.AsteroidsRemaining);
+        }
+
+        /// <summary>Ends the current wave as its last asteroid would, and waits for the next wave or level to begin.</summary>
+        private static IEnumerable EndWave(GameRun run, GameScreen game)
+        {
+            Level level = game.CurrentLevel;
+            int wave = level.CurrentWave.WaveNumber;
+            foreach (object step in run.Until(() => GameRun.Phase(game) == "Space" || GameRun.Get<bool>(game, "isBetweenFades"), 1500, "play")) yield return step;
+            if (GameRun.Phase(game) != "Space")
+            {
+                // a new level waits for A
+                foreach (object step in run.Press(Buttons.A)) yield return step;
+                foreach (object step in run.Until(() => GameRun.Phase(game) == "Space", 900, "the new level")) yield return step;
+            }
+            game.AsteroidsRemaining = 0;
+            foreach (object step in run.Until(() => game.CurrentLevel != level || level.CurrentWave.WaveNumber != wave || game.IsGameOver, 1500, "the next wave")) yield return step;
+        }
+
+        private static IEnumerable Pause(GameRun run)
+        {
+            foreach (object step in run.Press(Buttons.Start)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<PauseScreen>() != null, 200, "the pause menu")) yield return step;
+        }
+
+        /// <summary>Chooses a menu item that asks first, and answers the message box with A.</summary>
+        private static IEnumerable Confirm(GameRun run, Screen screen, int index)
+        {
+            foreach (object step in run.Choose(screen, index)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 60, "the message box")) yield return step;
+            Assert.Equal(ScreenState.TransitionOn, screen.State);
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in run.Press(Buttons.A)) yield return step;
+        }
+
+        [Fact]
+        public void PauseContinuesTheSamePlayFieldRestartsAndQuits()
+        {
+            GameRun.Play(PauseAndContinue);
+        }
+
+        private static IEnumerable PauseAndContinue(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            TankManager tanks = GameRun.Get<TankManager>(game, "tankManager");
+            AsteroidManager asteroids = GameRun.Get<AsteroidManager>(game, "asteroidManager");
+            foreach (object step in run.Until(() => asteroids.GameObjects.Count > 0, 300, "asteroids")) yield return step;
+            object asteroid = asteroids.GameObjects[0];
+
+            foreach (object step in Pause(run)) yield return step;
+            Assert.Null(run.Screen<GameScreen>());
+            foreach (object step in run.Choose(run.Screen<PauseScreen>(), 0)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<GameScreen>() == game && run.Screen<PauseScreen>() == null, 200, "the play field")) yield return step;
+            Assert.Single(tanks.GameObjects);
+            Assert.Contains(asteroid, asteroids.GameObjects);
+            Assert.Equal(Microsoft.Xna.Framework.Media.MediaState.Playing, Microsoft.Xna.Framework.Media.MediaPlayer.State);
+
+            // on through the space waves and into the city: the ship leaves space and lands
+            while (game.CurrentLevel.CurrentWave.Type == WaveType.Space)
+                foreach (object step in EndWave(run, game)) yield return step;
+            foreach (object step in run.Until(() => GameRun.Phase(game) == "Space", 1500, "the city wave")) yield return step;
+            Assert.Equal(6, game.CurrentLevel.CurrentWave.WaveNumber);
+
+            foreach (object step in Pause(run)) yield return step;
+            foreach (object step in Confirm(run, run.Screen<PauseScreen>(), 1)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<GameScreen>() != null, 300, "the restarted level")) yield return step;
+            Assert.NotSame(game, run.Screen<GameScreen>());
+            Assert.Equal(1, run.Screen<GameScreen>().CurrentLevel.CurrentWave.WaveNumber);
+
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in Pause(run)) yield return step;
+            foreach (object step in Confirm(run, run.Screen<PauseScreen>(), 3)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 300, "the main menu")) yield return step;
+            Assert.Null(run.Screen<GameScreen>());
+        }
+
+        [Fact]
+        public void OptionsChangeTheLevelsAndShowTheControllerLayout()
+        {
+            GameRun.Play(Options);
+        }
+
+        private static IEnumerable Options(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            int sound = run.AstroSmash.SoundLevel, music = run.AstroSmash.MusicLevel;
+            foreach (object step in run.Choose(run.Screen<MainScreen>(), 1)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<OptionsScreen>() != null, 200, "options")) yield return step;
+            OptionsScreen options = run.Screen<OptionsScreen>();
+            Assert.Null(run.Screen<MainScreen>());
+
+            foreach (object step in run.Press(Buttons.DPadRight)) yield return step;
+            Assert.Equal(sound + 1, run.AstroSmash.SoundLevel);
+            foreach (object step in run.Press(Buttons.DPadDown)) yield return step;
+            foreach (object step in run.Press(Buttons.DPadLeft)) yield return step;
+            Assert.Equal(music - 1, run.AstroSmash.MusicLevel);
+
+            foreach (object step in run.Choose(options, 2)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<ControllerLayoutScreen>() != null, 200, "the controller layout")) yield return step;
+            foreach (object step in run.Frames(10)) yield return step;
+            foreach (object step in run.Press(Buttons.B)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<OptionsScreen>() != null, 200, "options again")) yield return step;
+            Assert.Null(run.Screen<ControllerLayoutScreen>());
+
+            foreach (object step in run.Frames(10)) yield return step;
+            foreach (object step in run.Press(Buttons.B)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 200, "the main menu")) yield return step;
+            Assert.Null(run.Screen<OptionsScreen>());
+            Assert.Equal(sound + 1, run.AstroSmash.PreviousSaveGameData.SoundLevel);
+        }
+
+        /// <summary>Loses the ship's last life to an acid drop dropped on it.</summary>
+        private static IEnumerable LoseTheLastLife(GameRun run, GameScreen game)
+        {
+            TankObject tank = GameRun.Get<TankObject>(game, "tank");
+            GameRun.Set(game, "lives", 1);
+            foreach (object step in run.Until(() => !tank.UpdateColorRequired, 600, "the ship to be hit again")) yield return step;
+            AcidDropObject drop = game.acidDropMananger.CreateGameObject() as AcidDropObject;
+            drop.Position = tank.Position + new Microsoft.Xna.Framework.Vector2(45, 10);
+            game.acidDropMananger.DropAcidDrop(drop);
+            foreach (object step in run.Until(() => game.IsGameOver, 120, "the ship hit")) yield return step;
+            foreach (object step in run.Until(() => run.Screen<GameOverScreen>() != null, 900, "the game-over screen")) yield return step;
+        }
+
+        [Fact]
+        public void LosingTheLastLifeShowsGameOverWithTheScore()
+        {
+            GameRun.Play(GameOver);
+        }
+
+        private static IEnumerable GameOver(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            GameRun.Set(game, "score", 1234);
+            foreach (object step in LoseTheLastLife(run, game)) yield return step;
+            GameOverScreen over = run.Screen<GameOverScreen>();
+            Assert.Equal(1234, GameRun.Get<int>(over, "score"));
+            Assert.Equal(1234, run.AstroSmash.PreviousSaveGameData.HighScore);
+
+            foreach (object step in run.Choose(over, 0)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<GameScreen>() != null, 300, "the restarted level")) yield return step;
+            Assert.Null(run.Screen<GameOverScreen>());
+            game = run.Screen<GameScreen>();
+            Assert.Equal(1, game.CurrentLevel.LevelNumber);
+
+            foreach (object step in run.BeginLevel()) yield return step;
+            foreach (object step in LoseTheLastLife(run, game)) yield return step;
+            foreach (object step in run.Choose(run.Screen<GameOverScreen>(), 1)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 300, "the main menu")) yield return step;
+        }
+
+        [Fact]
+        public void TrialAsksToBuyFromTheMenuAfterLevelTwoAndOnLeaving()
+        {
+            GameRun.Play(Trial);
+        }
+
+        private static IEnumerable Trial(GameRun run)
+        {
+            Assert.True(Guide.IsTrialMode);
+            foreach (object step in run.ToMainMenu()) yield return step;
+            MainScreen main = run.Screen<MainScreen>();
+            foreach (object step in run.Choose(main, 2)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 60, "the purchase box")) yield return step;
+            Assert.Equal(ScreenState.InputDisabled, main.State);
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in run.Press(Buttons.X)) yield return step;
+            foreach (object step in run.Until(() => main.State == ScreenState.Active, 120, "the main menu")) yield return step;
+            Assert.True(Guide.IsTrialMode);
+
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            while (game.CurrentLevel.LevelNumber < 2 || game.CurrentLevel.WaveCount > 0)
+                foreach (object step in EndWave(run, game)) yield return step;
+            foreach (object step in run.Until(() => GameRun.Phase(game) == "Space", 1500, "the last wave")) yield return step;
+            game.AsteroidsRemaining = 0;
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 900, "the purchase box")) yield return step;
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in run.Press(Buttons.A)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<GameOverScreen>() != null, 900, "the game-over screen")) yield return step;
+            Assert.Equal(0, run.AstroSmash.PreviousSaveGameData.CurrentLevel);
+
+            foreach (object step in run.Choose(run.Screen<GameOverScreen>(), 1)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 300, "the main menu")) yield return step;
+            foreach (object step in run.Choose(run.Screen<MainScreen>(), 3)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 60, "the purchase box")) yield return step;
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in run.Exits(run.Press(Buttons.A))) yield return step;
+        }
+
+        [Fact]
+        public void UpgradeTipsShowAndXTurnsThemOff()
+        {
+            GameRun.Play(UpgradeTips);
+        }
+
+        private static IEnumerable CatchUpgrade(GameRun run, GameScreen game, UpgradeType type)
+        {
+            TankObject tank = GameRun.Get<TankObject>(game, "tank");
+            UpgradeObject upgrade = null;
+            while (upgrade == null)
+                upgrade = game.upgradeManager.CreateGameObject() as UpgradeObject;
+            upgrade.Type = type;
+            upgrade.Position = tank.Position;
+            upgrade.Direction = new Microsoft.Xna.Framework.Vector2(0f, 1f);
+            game.upgradeManager.DropUpgrade(upgrade);
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 120, "the tip")) yield return step;
+            Assert.Equal(ScreenState.InputDisabled, game.State);
+            foreach (object step in run.Frames(30)) yield return step;
+        }
+
+        private static IEnumerable UpgradeTips(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+
+            foreach (object step in CatchUpgrade(run, game, UpgradeType.Missile)) yield return step;
+            foreach (object step in run.Press(Buttons.A)) yield return step;
+            foreach (object step in run.Until(() => game.State == ScreenState.Active, 120, "play")) yield return step;
+            Assert.True(run.AstroSmash.PreviousSaveGameData.ShowUpgradeTips);
+
+            foreach (object step in CatchUpgrade(run, game, UpgradeType.Scope)) yield return step;
+            foreach (object step in run.Press(Buttons.X)) yield return step;
+            foreach (object step in run.Until(() => game.State == ScreenState.Active, 120, "play")) yield return step;
+            Assert.False(run.AstroSmash.PreviousSaveGameData.ShowUpgradeTips);
+        }
+
+        [Fact]
+        public void TheFullVersionSavesOnLeavingAndLoadsAtTheNextStart()
+        {
+            if (File.Exists(GameRun.SaveFile))
+                File.Delete(GameRun.SaveFile);
+            GameRun.Play(TrialSavesNothing);
+            Assert.False(File.Exists(GameRun.SaveFile));
+            GameRun.Play(FullVersionSavesAndExits);
+            Assert.True(File.Exists(GameRun.SaveFile));
+            GameRun.Play(FullVersionLoads);
+        }
+
+        private static IEnumerable TrialSavesNothing(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            run.AstroSmash.PreviousSaveGameData.CurrentLevel = 3;
+            foreach (object step in run.Choose(run.Screen<MainScreen>(), 3)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MessageBox>() != null, 60, "the purchase box")) yield return step;
+            foreach (object step in run.Frames(30)) yield return step;
+            foreach (object step in run.Exits(run.Press(Buttons.A))) yield return step;
+        }
+
+        private static IEnumerable FullVersionSavesAndExits(GameRun run)
+        {
+            Guide.IsTrialMode = false;
+            foreach (object step in run.ToMainMenu()) yield return step;
+            Assert.Equal(3, MenuCount(run.Screen<MainScreen>()));
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            while (game.CurrentLevel.LevelNumber < 2)
+                foreach (object step in EndWave(run, game)) yield return step;
+            Assert.Equal(1, run.AstroSmash.PreviousSaveGameData.CurrentLevel);
+            run.AstroSmash.PreviousSaveGameData.SoundLevel = 2;
+
+            foreach (object step in Pause(run)) yield return step;
+            foreach (object step in Confirm(run, run.Screen<PauseScreen>(), 3)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 300, "the main menu")) yield return step;
+            foreach (object step in run.Choose(run.Screen<MainScreen>(), 2, false)) yield return step;
+            foreach (object step in run.Exits(run.Press(Buttons.A))) yield return step;
+        }
+
+        private static IEnumerable FullVersionLoads(GameRun run)
+        {
+            Guide.IsTrialMode = false;
+            foreach (object step in run.ToMainMenu()) yield return step;
+            Assert.Equal(1, run.AstroSmash.PreviousSaveGameData.CurrentLevel);
+            Assert.Equal(2, run.AstroSmash.SoundLevel);
+            foreach (object step in run.Choose(run.Screen<MainScreen>(), 0)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<SelectLevelScreen>() != null, 200, "city select")) yield return step;
+            SelectLevelScreen select = run.Screen<SelectLevelScreen>();
+            Assert.True(Item(select, 1).IsEnabled);
+            Assert.False(Item(select, 2).IsEnabled);
+            Assert.Equal(1, GameRun.SelectedIndex(select));
         }
     }
 }

@@ -1,0 +1,120 @@
+using System.Collections;
+using System.Collections.ObjectModel;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using TorvoDor.AstroSmash;
+using TorvoDor.GameLibrary;
+using TorvoDor.GameLibrary.Controls;
+using Xunit;
+
+namespace AstroSmash.Tests
+{
+    /// <summary>The rules the jobs rest on, on the game's own objects in a running game.</summary>
+    public class RulesTests
+    {
+        [Fact]
+        public void CollisionsBetween2DAnd3DObjects()
+        {
+            GameRun.Play(Collisions);
+        }
+
+        private static IEnumerable Collisions(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            foreach (object step in run.ToLevel()) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            AsteroidManager asteroids = GameRun.Get<AsteroidManager>(game, "asteroidManager");
+            foreach (object step in run.Until(() => asteroids.GameObjects.Count >= 2, 600, "two asteroids")) yield return step;
+
+            // the first asteroid alone in the middle, the others far away: it collides with none, nor with itself
+            for (int i = 0; i < asteroids.GameObjects.Count; i++)
+                ((AsteroidObject)asteroids.GameObjects[i]).Position = new Vector3(i == 0 ? 0 : 3000 + 500 * i, 0, 0);
+            AsteroidObject first = (AsteroidObject)asteroids.GameObjects[0], second = (AsteroidObject)asteroids.GameObjects[1];
+            GameObject3D hit;
+            Assert.False(asteroids.IsCollision(first, out hit));
+            second.Position = first.Position + new Vector3(5, 5, 0);
+            Assert.True(asteroids.IsCollision(first, out hit), "two asteroids together");
+            Assert.Same(second, hit);
+            Assert.True(Helpers.AreObjectsCollided(first, second), "their spheres");
+
+            // a bullet over an asteroid hits it; away from it, nothing
+            BulletManager bullets = GameRun.Get<BulletManager>(game, "bulletManager");
+            BulletObject bullet = bullets.CreateGameObject() as BulletObject;
+            second.Position = new Vector3(3000, 0, 0);
+            bullet.Position = first.Position2D;
+            Assert.True(asteroids.IsCollision(bullet, out hit), "a bullet on an asteroid");
+            Assert.Same(first, hit);
+            bullet.Position = first.Position2D + new Vector2(300, 0);
+            Assert.False(asteroids.IsCollision(bullet));
+
+            // an acid drop on the middle of the ship: the 2D manager finds it, and not once it is away
+            TankManager tanks = GameRun.Get<TankManager>(game, "tankManager");
+            TankObject tank = GameRun.Get<TankObject>(game, "tank");
+            AcidDropObject drop = game.acidDropMananger.CreateGameObject() as AcidDropObject;
+            GameObject2D tankHit;
+            drop.Position = tank.Position + new Vector2(45, 10);
+            Assert.True(tanks.IsCollision(drop, out tankHit), "an acid drop on the ship");
+            Assert.Same(tank, tankHit);
+            drop.Position = tank.Position - new Vector2(400, 400);
+            Assert.False(tanks.IsCollision(drop));
+        }
+
+        [Fact]
+        public void ScreenStatesDecideDrawingUpdatingAndMenusSkipDisabledItems()
+        {
+            GameRun.Play(ScreenStates);
+        }
+
+        private static IEnumerable ScreenStates(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            MainScreen main = run.Screen<MainScreen>();
+            foreach (ScreenState state in new[] { ScreenState.InputDisabled, ScreenState.TransitionOn })
+            {
+                main.State = state;
+                Assert.True(main.CanDraw && !main.CanUpdate, state + " draws and takes no input");
+            }
+            foreach (ScreenState state in new[] { ScreenState.Hidden, ScreenState.TransitionOff, ScreenState.Paused })
+            {
+                main.State = state;
+                Assert.False(main.CanDraw || main.CanUpdate, state + " neither draws nor updates");
+            }
+            main.State = ScreenState.Active;
+
+            // a disabled item is passed over going up
+            foreach (object step in run.Choose(main, 3, false)) yield return step;
+            GameRun.Get<Collection<MenuItem>>(GameRun.Get<Menu>(main, "menu"), "items")[2].IsEnabled = false;
+            foreach (object step in run.Press(Buttons.DPadUp)) yield return step;
+            Assert.Equal(1, GameRun.SelectedIndex(main));
+
+            // a closed screen is dropped by the screen manager and unloaded by the game
+            main.Close();
+            yield return null;
+            Assert.False(run.AstroSmash.ScreenManager.Exists(main));
+            Assert.Null(GameRun.Get<MainScreen>(run.AstroSmash, "mainScreen"));
+        }
+
+        [Fact]
+        public void TheChosenCityFeedsItsLevelAndFirstWaveToTheGameScreen()
+        {
+            GameRun.Play(LevelData);
+        }
+
+        private static IEnumerable LevelData(GameRun run)
+        {
+            foreach (object step in run.ToMainMenu()) yield return step;
+            run.AstroSmash.PreviousSaveGameData.CurrentLevel = 2;
+            foreach (object step in run.ToLevel(2)) yield return step;
+            GameScreen game = run.Screen<GameScreen>();
+            Assert.Equal(3, game.CurrentLevel.LevelNumber);
+            Assert.Equal("New York", game.CurrentLevel.LevelName);
+            Assert.Equal(1, game.CurrentLevel.CurrentWave.WaveNumber);
+            Assert.Equal(WaveType.Space, game.CurrentLevel.CurrentWave.Type);
+            Assert.Equal(game.CurrentLevel.CurrentWave.Criteria, game.AsteroidsRemaining);
+            Assert.Same(run.AstroSmash.Content.Load<Texture2D>(game.CurrentLevel.CurrentWave.TextureName), GameRun.Get<Texture2D>(game, "gameScreenBackgroundTexture"));
+            Assert.Equal(game.CurrentLevel.MaxMissiles, game.upgradeManager.MaxMissiles);
+            Assert.Equal(game.CurrentLevel.LevelName, GameRun.Get<SafeAreaObject>(game, "cityNameSafeAreaObject").Text);
+        }
+    }
+}

@@ -1,7 +1,12 @@
+using System;
 using System.Collections;
+using System.IO;
+using System.Linq;
 using System.Collections.ObjectModel;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using TorvoDor.AstroSmash;
 using TorvoDor.GameLibrary;
@@ -115,6 +120,42 @@ namespace AstroSmash.Tests
             Assert.Same(run.AstroSmash.Content.Load<Texture2D>(game.CurrentLevel.CurrentWave.TextureName), GameRun.Get<Texture2D>(game, "gameScreenBackgroundTexture"));
             Assert.Equal(game.CurrentLevel.MaxMissiles, game.upgradeManager.MaxMissiles);
             Assert.Equal(game.CurrentLevel.LevelName, GameRun.Get<SafeAreaObject>(game, "cityNameSafeAreaObject").Text);
+        }
+
+        [Fact]
+        public void EveryAssetOfTheContentProjectLoads()
+        {
+            GameRun.Play(Content);
+        }
+
+        private static IEnumerable Content(GameRun run)
+        {
+            yield return null;
+            string project = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "Content", "Content.mgcb");
+            int count = 0;
+            foreach (string line in File.ReadAllLines(project))
+            {
+                if (!line.StartsWith("/build:") && !line.StartsWith("/copy:"))
+                    continue;
+                string asset = line.Substring(line.IndexOf(':') + 1).Split(';').Last();
+                string name = Path.ChangeExtension(asset, null);
+                switch (Path.GetExtension(asset))
+                {
+                    case ".png": run.AstroSmash.Content.Load<Texture2D>(name); break;
+                    case ".spritefont": run.AstroSmash.Content.Load<SpriteFont>(name); break;
+                    case ".wav": run.AstroSmash.Content.Load<SoundEffect>(name); break;
+                    case ".ogg": run.AstroSmash.Content.Load<Song>(name); break;
+                    case ".obj": Assert.NotEmpty(run.AstroSmash.Content.Load<Model>(name).Meshes); break;
+                    case ".xnb":
+                        Effect effect = run.AstroSmash.Content.Load<Effect>(name);
+                        Assert.NotNull(effect.Parameters["BackGround"]);
+                        Assert.NotNull(effect.Parameters["Intensity"]);
+                        break;
+                    default: throw new InvalidDataException(asset);
+                }
+                count++;
+            }
+            Assert.Equal(148, count);
         }
     }
 }

@@ -204,11 +204,6 @@ namespace AstroSmash.Tests
             foreach (object step in Seen(() => Pad.IsButtonUp(button))) yield return step;
         }
 
-        public void Hold(Buttons button, bool down)
-        {
-            VirtualPad.Button(joystick, button, down);
-        }
-
         /// <summary>Pulls a trigger (axis 4 left, 5 right) and lets it go.</summary>
         public IEnumerable Pull(int trigger)
         {

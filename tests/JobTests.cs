@@ -91,6 +91,27 @@ namespace AstroSmash.Tests
             foreach (object step in run.Steer(1f, 20)) yield return step;
             Assert.True(tank.Position.X > x, "and right");
 
+            // held to one side, the ship keeps the thruster trails it began with
+            foreach (float side in new[] { -1f, 1f })
+            {
+                run.Axis(0, side);
+                foreach (object step in run.Until(() => tank.SmokeTrailThruster != null, 60, "the thruster trails")) yield return step;
+                SmokeTrailParticleEngine trail = tank.SmokeTrailThruster;
+                foreach (object step in run.Frames(5)) yield return step;
+                Assert.Same(trail, tank.SmokeTrailThruster);
+                run.Axis(0, 0f);
+                foreach (object step in run.Until(() => tank.SmokeTrailThruster == null, 60, "the ship at rest")) yield return step;
+            }
+
+            // the tank manager stopped and started again, as the game screen starts it: the ship still moves
+            TankManager tanks = GameRun.Get<TankManager>(game, "tankManager");
+            tanks.Stop();
+            tanks.Start();
+            tanks.DisplayTank(tank);
+            x = tank.Position.X;
+            foreach (object step in run.Steer(-1f, 10)) yield return step;
+            Assert.True(tank.Position.X < x, "the restarted manager moves the ship");
+
             BulletManager bullets = GameRun.Get<BulletManager>(game, "bulletManager");
             Assert.Empty(bullets.GameObjects);
             run.Axis(5, 1f);

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using System.IO;
 using System.Linq;
 using System.Collections.ObjectModel;
@@ -63,10 +65,19 @@ namespace AstroSmash.Tests
             Assert.Same(tank, tankHit);
             drop.Position = tank.Position - new Vector2(400, 400);
             Assert.False(tanks.IsCollision(drop));
+
+            // a model whose mesh lies off its origin: the object's sphere is the mesh's alone
+            Model model = first.Model;
+            ModelMesh mesh = new ModelMesh(run.AstroSmash.GraphicsDevice, new List<ModelMeshPart>());
+            mesh.BoundingSphere = new BoundingSphere(new Vector3(100, 0, 0), 10);
+            first.Model = new Model(run.AstroSmash.GraphicsDevice, new List<ModelBone> { new ModelBone() }, new List<ModelMesh> { mesh });
+            BoundingSphere merged = first.UntransformedMergedBoundingSphere;
+            first.Model = model;
+            Assert.Equal(mesh.BoundingSphere, merged);
         }
 
         [Fact]
-        public void ScreenStatesDecideDrawingUpdatingAndMenusSkipDisabledItems()
+        public void ScreenStatesDecideDrawingUpdatingMenusSkipDisabledItemsAndHeldKeysActOnce()
         {
             GameRun.Play(ScreenStates);
         }
@@ -92,6 +103,18 @@ namespace AstroSmash.Tests
             GameRun.Get<Collection<MenuItem>>(GameRun.Get<Menu>(main, "menu"), "items")[2].IsEnabled = false;
             foreach (object step in run.Press(Buttons.DPadUp)) yield return step;
             Assert.Equal(1, GameRun.SelectedIndex(main));
+            Assert.Null(new Menu(run.AstroSmash).SelectedItem);
+
+            // Alt+Enter held for several frames toggles full screen once, and again once pressed anew
+            List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            keys.AddRange(new[] { Keys.LeftAlt, Keys.Enter });
+            Assert.True(InputHelper.IsFullScreenTogglePressed);
+            Assert.False(InputHelper.IsFullScreenTogglePressed || InputHelper.IsFullScreenTogglePressed);
+            keys.Remove(Keys.Enter);
+            Assert.False(InputHelper.IsFullScreenTogglePressed);
+            keys.Add(Keys.Enter);
+            Assert.True(InputHelper.IsFullScreenTogglePressed);
+            keys.Clear();
 
             // a closed screen is dropped by the screen manager and unloaded by the game
             main.Close();

@@ -276,7 +276,7 @@ namespace TorvoDor.GameLibrary
 				}
 				if (Keyboard.GetState().IsKeyDown(Keys.LeftAlt) || Keyboard.GetState().IsKeyDown(Keys.RightAlt))
 				{
-					if (Keyboard.GetState().IsKeyDown(Keys.Enter))
+					if (!Keyboard.GetState().IsKeyDown(Keys.Enter))
 					{
 						isFullScreenTogglePressed = false;
 					}

@@ -46,7 +46,7 @@ namespace TorvoDor.GameLibrary.Controls
                     }
                 }
 
-                return items[i];
+                return i < items.Count ? items[i] : null;
             }
             
             set

@@ -85,7 +85,7 @@ namespace TorvoDor.AstroSmash
                             tankObject.Position += tankObject.Velocity * tankObject.Direction;
 
                             // only remove trails when it is required - don't remove trails if already on
-                            if ((tankObject.DirectionType != TankDirectionType.Stationary) ||
+                            if ((tankObject.DirectionType == TankDirectionType.Stationary) ||
                                     (tankObject.DirectionType == TankDirectionType.Right))
                             {
                                 tankObject.RemoveTrails();
@@ -103,7 +103,7 @@ namespace TorvoDor.AstroSmash
                             tankObject.Position += tankObject.Velocity * tankObject.Direction;
 
                             // only remove trails when it is required - don't remove trails if already on
-                            if ((tankObject.DirectionType != TankDirectionType.Stationary) ||
+                            if ((tankObject.DirectionType == TankDirectionType.Stationary) ||
                                     (tankObject.DirectionType == TankDirectionType.Left))
                             {
                                 tankObject.RemoveTrails();
@@ -408,6 +408,7 @@ namespace TorvoDor.AstroSmash
             if (ShipMoveSideToSideSoundEffect != null && ShipMoveSideToSideSoundEffect.IsDisposed == false)
             {
                 ShipMoveSideToSideSoundEffect.Dispose();
+                ShipMoveSideToSideSoundEffect = null;
             }
 
             base.Stop();

@@ -41,7 +41,7 @@ namespace TorvoDor.GameLibrary
 
         protected BoundingSphere GetMergedBoundingSphere()
         {
-            BoundingSphere mergedBoundingSphere = new BoundingSphere();
+            BoundingSphere mergedBoundingSphere = this.Model.Meshes[0].BoundingSphere;
             foreach (ModelMesh mesh in this.Model.Meshes)
             {
                 mergedBoundingSphere = BoundingSphere.CreateMerged(mergedBoundingSphere, mesh.BoundingSphere);

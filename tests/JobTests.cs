@@ -159,10 +159,8 @@ namespace AstroSmash.Tests
             foreach (object step in run.Until(() => GameRun.Phase(game) == "Space" || GameRun.Get<bool>(game, "isBetweenFades"), 1500, "play")) yield return step;
             if (GameRun.Phase(game) != "Space")
             {
-                // a new level waits for A (pressed a moment later, as a player would: the game takes A on a fresh press)
-                foreach (object step in run.Frames(10)) yield return step;
-                foreach (object step in run.Press(Buttons.A)) yield return step;
-                foreach (object step in run.Until(() => GameRun.Phase(game) == "Space", 900, "the new level")) yield return step;
+                // a new level waits for A, as the first one does
+                foreach (object step in run.BeginLevel()) yield return step;
             }
             game.AsteroidsRemaining = 0;
             foreach (object step in run.Until(() => game.CurrentLevel != level || level.CurrentWave.WaveNumber != wave || game.IsGameOver, 1500, "the next wave")) yield return step;

@@ -21,7 +21,7 @@ namespace TorvoDor.AstroSmash
         Vector3 cameraPosition = new Vector3(0.0f, 0.0f, 90.0f);
         Vector3 cameraLookAt = new Vector3(0.0f, 0.0f, 0.0f);
 
-        BackgroundScreen backGroundScreen;
+        BackgroundScreen backgroundScreen;
         MainScreen mainScreen;
         GameScreen gameScreen;
         PauseScreen pauseScreen;
@@ -59,7 +59,7 @@ namespace TorvoDor.AstroSmash
 
         // Storage
         StorageDevice storageDevice;
-        IAsyncResult selecteStorageDeviceResult;
+        IAsyncResult selectStorageDeviceResult;
         IAsyncResult openStorageContainerResult;
         bool isLoadingDataFromStorageDevice = false;
         bool isSavingDataToStorageDevice = false;
@@ -119,7 +119,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadMainScreen()
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (mainScreen == null)
             {
@@ -156,7 +156,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadOptionsScreen()
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (optionsScreen == null)
             {
@@ -187,7 +187,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadControllerLayoutScreen()
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (controllerLayoutScreen == null)
             {
@@ -213,7 +213,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadSelectLevelScreen()
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (selectLevelScreen == null)
             {
@@ -247,7 +247,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadGameScreen(int startLevelIndex)
         {
-            backGroundScreen.State = ScreenState.Hidden;
+            backgroundScreen.State = ScreenState.Hidden;
 
             if (gameScreen == null)
             {
@@ -281,7 +281,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadGameOverScreen(int score, int lastLevel)
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (gameOverScreen == null)
             {
@@ -318,7 +318,7 @@ namespace TorvoDor.AstroSmash
 
         private void LoadPauseScreen()
         {
-            backGroundScreen.State = ScreenState.Active;
+            backgroundScreen.State = ScreenState.Active;
 
             if (pauseScreen == null)
             {
@@ -370,8 +370,8 @@ namespace TorvoDor.AstroSmash
             CameraView = Matrix.CreateLookAt(cameraPosition, cameraLookAt, Vector3.Up);
             CameraProjection = Matrix.CreateOrthographic(ScreenCoordinates2D.Width, ScreenCoordinates2D.Height, 0.0f, 100.0f);
             
-            backGroundScreen = new BackgroundScreen(this);
-            ScreenManager.Add(backGroundScreen);
+            backgroundScreen = new BackgroundScreen(this);
+            ScreenManager.Add(backgroundScreen);
 
             // Load Main Screen
             LoadMainScreen();
@@ -767,7 +767,7 @@ namespace TorvoDor.AstroSmash
 
         public void Resume()
         {
-            backGroundScreen.State = ScreenState.Hidden;
+            backgroundScreen.State = ScreenState.Hidden;
 
             if (pauseScreen != null)
                 pauseScreen.Close();
@@ -798,7 +798,7 @@ namespace TorvoDor.AstroSmash
             priorActiveScreens = ScreenManager.ActiveScreens;
             foreach (Screen activeScreen in priorActiveScreens)
             {
-                if (activeScreen.State == ScreenState.Active && activeScreen != backGroundScreen)
+                if (activeScreen.State == ScreenState.Active && activeScreen != backgroundScreen)
                     activeScreen.State = ScreenState.Hidden;
             }
 
@@ -920,7 +920,7 @@ namespace TorvoDor.AstroSmash
                 try
                 {
                     // start asynchronous process to display storage device selector
-                    selecteStorageDeviceResult = StorageDevice.BeginShowSelector(
+                    selectStorageDeviceResult = StorageDevice.BeginShowSelector(
                         PlayerIndex, SelectStorageDeviceCallback, null);
                 }
                 catch (GuideAlreadyVisibleException)
@@ -931,11 +931,11 @@ namespace TorvoDor.AstroSmash
             }
         }
 
-        private void SelectStorageDeviceCallback(IAsyncResult selecteStorageDeviceResult)
+        private void SelectStorageDeviceCallback(IAsyncResult selectStorageDeviceResult)
         {
             // check to see if its completed, if not, exit the called back
-            if (selecteStorageDeviceResult != null && selecteStorageDeviceResult.IsCompleted)
-                storageDevice = StorageDevice.EndShowSelector(selecteStorageDeviceResult);
+            if (selectStorageDeviceResult != null && selectStorageDeviceResult.IsCompleted)
+                storageDevice = StorageDevice.EndShowSelector(selectStorageDeviceResult);
 
             // if the device is disconnected, show error
             if (storageDevice == null || !storageDevice.IsConnected)
@@ -1253,7 +1253,7 @@ namespace TorvoDor.AstroSmash
             {
                 foreach (Screen activeScreen in priorActiveScreens)
                 {
-                    if (activeScreen.State == ScreenState.Hidden && activeScreen != backGroundScreen)
+                    if (activeScreen.State == ScreenState.Hidden && activeScreen != backgroundScreen)
                         activeScreen.State = ScreenState.Active;
                 }
                 priorActiveScreens.Clear();
@@ -1348,7 +1348,7 @@ namespace TorvoDor.AstroSmash
             SignedInGamer = null;
             previousSaveGameData = null;
 
-            ScreenManager.Add(backGroundScreen);
+            ScreenManager.Add(backgroundScreen);
             LoadMainScreen();
         }
 

@@ -67,18 +67,18 @@ namespace TorvoDor.AstroSmash
             float padY = 100 * game.GameScaleVector2.Y;
             float left = game.ScreenCoordinates3D.Left;
 
-            Vector3 startPos3 = new Vector3(game.ScreenCoordinates3D.Right - padX, game.ScreenCoordinates3D.Top + padY, 0);
-            Vector3 vectMoving = startPos3;
+            Vector3 startPosition = new Vector3(game.ScreenCoordinates3D.Right - padX, game.ScreenCoordinates3D.Top + padY, 0);
+            Vector3 position = startPosition;
             int i;
 
             for (i = 0; i < maxPositions; i++)
             {
-                asteroidPositions.Add(vectMoving);
-                vectMoving.X -= padX;
-                if (vectMoving.X < left)
+                asteroidPositions.Add(position);
+                position.X -= padX;
+                if (position.X < left)
                 {
-                    vectMoving.X = startPos3.X;
-                    vectMoving.Y -= padY;
+                    position.X = startPosition.X;
+                    position.Y -= padY;
                 }
             }
         }

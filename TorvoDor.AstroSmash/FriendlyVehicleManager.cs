@@ -43,16 +43,16 @@ namespace TorvoDor.AstroSmash
 
         game.SpriteBatch.Begin();
 
-        foreach (FriendlyVehicleObject asteroid in gameObjects)
+        foreach (FriendlyVehicleObject friendlyVehicle in gameObjects)
         {
           game.SpriteBatch.Draw(
-            asteroid.Texture,
-            asteroid.Position,
+            friendlyVehicle.Texture,
+            friendlyVehicle.Position,
             null,
-            asteroid.Color,
-            asteroid.Rotation,
+            friendlyVehicle.Color,
+            friendlyVehicle.Rotation,
             Vector2.Zero,
-            asteroid.ObjectScale,
+            friendlyVehicle.ObjectScale,
             SpriteEffects.None,
             1);
         }

@@ -44,13 +44,13 @@ namespace TorvoDor.AstroSmash
             menu.Position = new Vector2( game.ScreenCoordinates2D.Center.X, 800f );
 
             MenuItem restartLevelMenuItem = new MenuItem( game, @"Images/MenuItemRestartLevelSelected", @"Images/MenuItemRestartLevel", null );
-            MenuItem returnMainMenu = new MenuItem( game, @"Images/MenuItemReturnToMainSelected", @"Images/MenuItemReturnToMain", null );
+            MenuItem returnToMainMenuItem = new MenuItem( game, @"Images/MenuItemReturnToMainSelected", @"Images/MenuItemReturnToMain", null );
 
-            returnMainMenu.Click += continueMenuItem_Click;
+            returnToMainMenuItem.Click += returnToMainMenuItem_Click;
             restartLevelMenuItem.Click += restartLevelMenuItem_Click;
 
             this.menu.Add( restartLevelMenuItem );
-            this.menu.Add( returnMainMenu );
+            this.menu.Add( returnToMainMenuItem );
 
             titleTexture = game.Content.Load<Texture2D>( @"Images/GameOverScreenTitle" );
             gameOverDetailsTexture = game.Content.Load<Texture2D>( @"Images/GameOverDetails" );
@@ -133,18 +133,18 @@ namespace TorvoDor.AstroSmash
 
         public void UpdateScoreInformation( int score )
         {
-            AstroSmashGame aiGame = game as AstroSmashGame;
+            AstroSmashGame astroSmashGame = game as AstroSmashGame;
 
-            if ( aiGame.PreviousSaveGameData.HighScore < score )
+            if ( astroSmashGame.PreviousSaveGameData.HighScore < score )
             {
-                aiGame.PreviousSaveGameData.HighScore = score;
+                astroSmashGame.PreviousSaveGameData.HighScore = score;
 
             }
 
-            this.highScore = aiGame.PreviousSaveGameData.HighScore;
+            this.highScore = astroSmashGame.PreviousSaveGameData.HighScore;
             this.score = score;
         }
-        private void continueMenuItem_Click( object sender, EventArgs e )
+        private void returnToMainMenuItem_Click( object sender, EventArgs e )
         {
             canQuit = true;
             this.DoFadeOut( );

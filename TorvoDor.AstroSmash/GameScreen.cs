@@ -87,12 +87,12 @@ namespace TorvoDor.AstroSmash
             scoreBoardBackgroundTexture = game.Content.Load<Texture2D>("Images/ScoreBoardBackground");
 
             //init score and level positions
-            scoreBoardScorePostion = new Vector2(scoreBoardCoordinates.Left + 180, scoreBoardCoordinates.Top + 7);
-            scoreBoardScorePostion.X *= game.GameScaleVector2.X;
-            scoreBoardScorePostion.Y *= game.GameScaleVector2.Y;
+            scoreBoardScorePosition = new Vector2(scoreBoardCoordinates.Left + 180, scoreBoardCoordinates.Top + 7);
+            scoreBoardScorePosition.X *= game.GameScaleVector2.X;
+            scoreBoardScorePosition.Y *= game.GameScaleVector2.Y;
 
             scoreBoardLevelPosition = new Vector2();
-            scoreBoardLevelPosition = scoreBoardScorePostion;
+            scoreBoardLevelPosition = scoreBoardScorePosition;
             scoreBoardLevelPosition.Y += (61 * game.GameScaleVector2.Y);
 
             scoreBoardWavePosition = scoreBoardLevelPosition;
@@ -159,8 +159,8 @@ namespace TorvoDor.AstroSmash
             upgradeManager.MaxMissiles = CurrentLevel.MaxMissiles;
 
             //create acid drops
-            acidDropMananger = new AcidDropManager(game, gameScreenCoordinates2D);
-            acidDropMananger.Start();
+            acidDropManager = new AcidDropManager(game, gameScreenCoordinates2D);
+            acidDropManager.Start();
 
             //load score board font and initial values
             scoreBoardFont = game.Content.Load<SpriteFont>("Fonts/ScoreBoardFont");
@@ -565,7 +565,7 @@ namespace TorvoDor.AstroSmash
             ExplosionEngineManager.Update(gameTime);
             scoreManager.Update(gameTime);
             upgradeManager.Update(gameTime);
-            acidDropMananger.Update(gameTime);
+            acidDropManager.Update(gameTime);
             friendlyVehicleManager.Update(gameTime);
         }
 
@@ -652,7 +652,7 @@ namespace TorvoDor.AstroSmash
                 this.ExplosionEngineManager.Draw(gameTime);
                 this.scoreManager.Draw(gameTime);
                 this.upgradeManager.Draw(gameTime);
-                this.acidDropMananger.Draw(gameTime);
+                this.acidDropManager.Draw(gameTime);
 
                 //Draw score board
                 game.SpriteBatch.Begin();
@@ -699,12 +699,12 @@ namespace TorvoDor.AstroSmash
                     1.0f);
 
                 //Draw tank position                
-                Vector2 vector = this.extraLifeStartPosition;
+                Vector2 extraLifePosition = this.extraLifeStartPosition;
                 for (int i = 1; i < this.lives; i++)
                 {
                     game.SpriteBatch.Draw(
                         tank.RegularTexture,
-                        vector,
+                        extraLifePosition,
                         null,
                         Color.White,
                         0.0f,
@@ -713,7 +713,7 @@ namespace TorvoDor.AstroSmash
                         SpriteEffects.None,
                         1.0f);
 
-                    vector.X = vector.X + (tank.Texture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
+                    extraLifePosition.X = extraLifePosition.X + (tank.Texture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
                 }
 
                 //Draw dimmed tank
@@ -721,7 +721,7 @@ namespace TorvoDor.AstroSmash
                 {
                     game.SpriteBatch.Draw(
                         this.extraLifeDimmedTexture,
-                        vector,
+                        extraLifePosition,
                         null,
                         Color.White,
                         0.0f,
@@ -730,18 +730,18 @@ namespace TorvoDor.AstroSmash
                         SpriteEffects.None,
                         1.0f);
 
-                    vector.X = vector.X + (tank.Texture.Width + this.scoreBoardColumnMargin) * this.game.GameScaleVector2.X;
+                    extraLifePosition.X = extraLifePosition.X + (tank.Texture.Width + this.scoreBoardColumnMargin) * this.game.GameScaleVector2.X;
                 }
 
-                //Draw empty missle upgrade
-                Vector2 vector2 = this.remainingMissileStartPosition;
+                //Draw empty missile upgrade
+                Vector2 missilePosition = this.remainingMissileStartPosition;
                 if (upgradeManager.MissilesRemaining > 0)
                 {
                     for (int i = 1; i <= upgradeManager.MissilesRemaining; i++)
                     {
                         game.SpriteBatch.Draw(
                             remainingMissileTexture,
-                            vector2,
+                            missilePosition,
                             null,
                             Color.White,
                             0.0f,
@@ -750,7 +750,7 @@ namespace TorvoDor.AstroSmash
                             SpriteEffects.None,
                             1.0f);
 
-                        vector2.X = vector2.X + (remainingMissileTexture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
+                        missilePosition.X = missilePosition.X + (remainingMissileTexture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
                     }
                 }
 
@@ -758,7 +758,7 @@ namespace TorvoDor.AstroSmash
                 {
                     game.SpriteBatch.Draw(
                         remainingMissileDimmedTexture,
-                        vector2,
+                        missilePosition,
                         null,
                         Color.White,
                         0.0f,
@@ -767,7 +767,7 @@ namespace TorvoDor.AstroSmash
                         SpriteEffects.None,
                         1.0f);
 
-                    vector2.X = vector2.X + (remainingMissileTexture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
+                    missilePosition.X = missilePosition.X + (remainingMissileTexture.Width + this.scoreBoardColumnMargin) * game.GameScaleVector2.X;
                 }
 
                 //Draw upgrades
@@ -856,7 +856,7 @@ namespace TorvoDor.AstroSmash
                 game.SpriteBatch.DrawString(
                     scoreBoardFont,
                     this.Score.ToString("N0", System.Globalization.CultureInfo.InvariantCulture),
-                    scoreBoardScorePostion,
+                    scoreBoardScorePosition,
                     Color.White,
                     0.0f,
                     Vector2.Zero,
@@ -924,7 +924,7 @@ namespace TorvoDor.AstroSmash
         }
         #endregion
 
-        #region Proprties
+        #region Properties
 
         //Used to tell if the tank is performing an animaiton
         private bool IsAnimationRunning
@@ -1194,7 +1194,7 @@ namespace TorvoDor.AstroSmash
             scoreManager.Update(gameTime);
             laserScopeManager.Update(gameTime);
             upgradeManager.Update(gameTime);
-            acidDropMananger.Update(gameTime);
+            acidDropManager.Update(gameTime);
             friendlyVehicleManager.Update(gameTime);
         }
         #endregion
@@ -1407,7 +1407,7 @@ namespace TorvoDor.AstroSmash
             ExplosionEngineManager.RemoveAll();
             scoreManager.RemoveAll();
             upgradeManager.RemoveAll();
-            acidDropMananger.RemoveAll();
+            acidDropManager.RemoveAll();
             friendlyVehicleManager.RemoveAll();
             tankManager.RemoveSmokeTrails();
         }
@@ -2976,9 +2976,9 @@ namespace TorvoDor.AstroSmash
         }
 
         /// <summary>
-        /// Plays the sound effect for firing a missle.
+        /// Plays the sound effect for firing a missile.
         /// </summary>
-        private void PlayFireMissleSoundEffect()
+        private void PlayFireMissileSoundEffect()
         {
             SoundEffectInstance instance = null;
             foreach (SoundEffectInstance pooledInstance in this.fireMissileSoundInstances)
@@ -3183,7 +3183,7 @@ namespace TorvoDor.AstroSmash
 
                 missileManager.FireMissile(missile);
                 upgradeManager.MissilesRemaining--;
-                PlayFireMissleSoundEffect();
+                PlayFireMissileSoundEffect();
             }
         }
 
@@ -3200,7 +3200,7 @@ namespace TorvoDor.AstroSmash
                 if (!upgradeObject.IsFadeOut && this.tankManager.IsCollision(upgradeObject))
                 {
                     PlayUpgradeSoundEffect();
-                    //Missle upgrade pickup up
+                    //Missile upgrade pickup up
                     if (upgradeObject.Type == UpgradeType.Missile && upgradeManager.MissilesRemaining < CurrentLevel.MaxMissiles)
                     {
                         this.upgradeManager.Remove(upgradeObject, true);
@@ -3251,12 +3251,12 @@ namespace TorvoDor.AstroSmash
             //Acid drop collsions
             if (!tank.UpdateColorRequired)
             {
-                foreach (AcidDropObject acidDrop in acidDropMananger.GameObjects)
+                foreach (AcidDropObject acidDrop in acidDropManager.GameObjects)
                 {
                     if (tankManager.IsCollision(acidDrop))
                     {
                         ExplodeTankObject(tank);
-                        acidDropMananger.Remove(acidDrop);
+                        acidDropManager.Remove(acidDrop);
                     }
                 }
             }
@@ -3267,7 +3267,7 @@ namespace TorvoDor.AstroSmash
             foreach (GameObject gameObject in this.asteroidManager.GameObjects)
             {
                 AsteroidObject asteroidObject = gameObject as AsteroidObject;
-                GameObject3D fracturedAsteroidObject = null;
+                GameObject3D collidedAsteroidObject = null;
                 GameObject2D collisionBullet = null;
                 float tankToAsteroidDistance = (tank.Position - asteroidObject.Position2D).Length();
 
@@ -3382,19 +3382,19 @@ namespace TorvoDor.AstroSmash
                         ExplodeAsteroidObject(asteroidObject, false);
                     }
                 }
-                else if (this.asteroidManager.IsCollision(asteroidObject, out fracturedAsteroidObject))
+                else if (this.asteroidManager.IsCollision(asteroidObject, out collidedAsteroidObject))
                 {
                     AsteroidObject asteroidObject2 = null;
                     AsteroidObject firstAsteroid = null;
-                    if (asteroidObject.Position.Y <= fracturedAsteroidObject.Position.Y)
+                    if (asteroidObject.Position.Y <= collidedAsteroidObject.Position.Y)
                     {
                         asteroidObject2 = asteroidObject;
-                        firstAsteroid = fracturedAsteroidObject as AsteroidObject;
+                        firstAsteroid = collidedAsteroidObject as AsteroidObject;
                     }
                     else
                     {
                         firstAsteroid = asteroidObject;
-                        asteroidObject2 = fracturedAsteroidObject as AsteroidObject;
+                        asteroidObject2 = collidedAsteroidObject as AsteroidObject;
                     }
 
                     Vector3 d1 = asteroidObject2.Position - firstAsteroid.Position;
@@ -3486,10 +3486,10 @@ namespace TorvoDor.AstroSmash
         /// <param name="asteroidObject">The asteroid dropping the acid.</param>
         private void DropAcidDrop(AsteroidObject asteroidObject)
         {
-            AcidDropObject acidDrop = acidDropMananger.CreateGameObject() as AcidDropObject;
+            AcidDropObject acidDrop = acidDropManager.CreateGameObject() as AcidDropObject;
             acidDrop.Position = new Vector2(asteroidObject.Position2D.X, asteroidObject.Position2D.Y);
             acidDrop.Velocity = new Vector2((asteroidObject.Velocity.X / 2) * -1, asteroidObject.Velocity.Y + (5 * game.GameScaleVector2.Y));
-            acidDropMananger.DropAcidDrop(acidDrop);
+            acidDropManager.DropAcidDrop(acidDrop);
         }
 
         /// <summary>
@@ -3973,7 +3973,7 @@ namespace TorvoDor.AstroSmash
         /// <summary>
         /// Position of the score.
         /// </summary>
-        Vector2 scoreBoardScorePostion;
+        Vector2 scoreBoardScorePosition;
 
         /// <summary>
         /// Position of the wave number.
@@ -4071,7 +4071,7 @@ namespace TorvoDor.AstroSmash
         int currentFramesBetweenUpgrades = 0;
         int framesBetweenUpgrades = 600;
         //acid manager and acid drop scheduler
-        public AcidDropManager acidDropMananger;
+        public AcidDropManager acidDropManager;
         int framesBetweenAcidDrop;
         int currentFramesBetweenAcidDrop;
 

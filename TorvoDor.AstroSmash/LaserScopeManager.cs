@@ -46,17 +46,17 @@ namespace TorvoDor.AstroSmash
          if (laserScope != null && CanAddItem)
          {
             int index = 0;
-            int width = 17;
-            int height = (int)Math.Sqrt(Math.Pow(ScreenCoordinates.Height / game.GameScaleVector3.X, 2) + Math.Pow(ScreenCoordinates.Width / game.GameScaleVector3.Y, 2));
+            int thickness = 17;
+            int length = (int)Math.Sqrt(Math.Pow(ScreenCoordinates.Height / game.GameScaleVector3.X, 2) + Math.Pow(ScreenCoordinates.Width / game.GameScaleVector3.Y, 2));
             Color coreColor = new Color(15, 0, 0, 0);
             byte[] colorTable = { 10, 20, 30, 40, 50, 60, 70, 80, 255, 80, 70, 60, 50, 40, 30, 20, 10 };
 
-            laserScope.Texture = new Texture2D(game.GraphicsDevice, height, width, false, SurfaceFormat.Color);
-            Color[] colors = new Color[width * height];
+            laserScope.Texture = new Texture2D(game.GraphicsDevice, length, thickness, false, SurfaceFormat.Color);
+            Color[] colors = new Color[thickness * length];
 
-            for (int y = 0; y < width; y++)
+            for (int y = 0; y < thickness; y++)
             {
-               for (int x = 0; x < height; x++)
+               for (int x = 0; x < length; x++)
                {
                   colors[index++] = coreColor;
                }

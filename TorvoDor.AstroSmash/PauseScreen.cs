@@ -46,7 +46,7 @@ namespace TorvoDor.AstroSmash {
             continueMenuItem.Click += new EventHandler(continueMenuItem_Click);
             restartLevelMenuItem.Click += new EventHandler(restartMenuItem_Click);
             optionsMenuItem.Click += new EventHandler(optionsMenuItem_Click);
-            quitGameMenuItem.Click += new EventHandler(exitGameMenuItem_Click);
+            quitGameMenuItem.Click += new EventHandler(quitGameMenuItem_Click);
             menu.Add(continueMenuItem);
             menu.Add(restartLevelMenuItem);
             menu.Add(optionsMenuItem);
@@ -129,18 +129,18 @@ namespace TorvoDor.AstroSmash {
         #region Handle Input
         void ManageMessageBoxEvents(bool unsubscribeOnly) {
             if (confirmQuitMessageBox != null) {
-                confirmQuitMessageBox.ButtonAClicked -= new EventHandler(mb_OkClicked);
-                confirmQuitMessageBox.ButtonBClicked -= new EventHandler(mb_CancelClicked);
+                confirmQuitMessageBox.ButtonAClicked -= new EventHandler(confirmQuitMessageBox_ButtonAClicked);
+                confirmQuitMessageBox.ButtonBClicked -= new EventHandler(confirmQuitMessageBox_ButtonBClicked);
 
                 if (!unsubscribeOnly) {
-                    confirmQuitMessageBox.ButtonAClicked += new EventHandler(mb_OkClicked);
-                    confirmQuitMessageBox.ButtonBClicked += new EventHandler(mb_CancelClicked);
+                    confirmQuitMessageBox.ButtonAClicked += new EventHandler(confirmQuitMessageBox_ButtonAClicked);
+                    confirmQuitMessageBox.ButtonBClicked += new EventHandler(confirmQuitMessageBox_ButtonBClicked);
                 }
             }
         }
 
         #region Handle MenuItem Click Events
-        void exitGameMenuItem_Click(object sender, EventArgs e) {
+        void quitGameMenuItem_Click(object sender, EventArgs e) {
             if (!IsFadingOut && State == ScreenState.Active) {
                 State = ScreenState.TransitionOn;
                 confirmQuitMessageBox.InitializeAndLoadContent();
@@ -152,12 +152,12 @@ namespace TorvoDor.AstroSmash {
             }
         }
 
-        void mb_OkClicked(object sender, EventArgs e) {
+        void confirmQuitMessageBox_ButtonAClicked(object sender, EventArgs e) {
             ManageMessageBoxEvents(true);
             canQuit = true;
             DoFadeOut();
         }
-        void mb_CancelClicked(object sender, EventArgs e) {
+        void confirmQuitMessageBox_ButtonBClicked(object sender, EventArgs e) {
             ManageMessageBoxEvents(true);
             canQuit = false;
         }

@@ -216,7 +216,7 @@ namespace TorvoDor.AstroSmash
                 base.Add(safeAreaObject);
         }
         #endregion
-        #region Accesrotrs
+        #region Accessors
         /// <summary>
         /// Gets or sets the border texture.
         /// </summary>

@@ -16,7 +16,7 @@ namespace TorvoDor.AstroSmash
         private Vector2 goBackTexturePosition;
         private Texture2D goBackTexture;
 
-        private bool isStartGameMoscowRequested = false;
+        private bool isStartGameSeattleRequested = false;
         private bool isStartGameTorontoRequested = false;
         private bool isStartGameTokyoRequested = false;
         private bool isStartGameSydneyRequested = false;
@@ -45,7 +45,7 @@ namespace TorvoDor.AstroSmash
             MenuItem sydneyMenuItem = new MenuItem(game, @"Images/MenuItemSydneySelected", @"Images/MenuItemSydney", @"Images/MenuItemSydneyDisabled");
             MenuItem tokyoMenuItem = new MenuItem(game, @"Images/MenuItemTokyoSelected", @"Images/MenuItemTokyo", @"Images/MenuItemTokyoDisabled");
             MenuItem torontoMenuItem = new MenuItem(game, @"Images/MenuItemTorontoSelected", @"Images/MenuItemToronto", @"Images/MenuItemTorontoDisabled");
-            MenuItem moscowMenuItem = new MenuItem(game, @"Images/MenuItemSeattleSelected", @"Images/MenuItemSeattle", @"Images/MenuItemSeattleDisabled");
+            MenuItem seattleMenuItem = new MenuItem(game, @"Images/MenuItemSeattleSelected", @"Images/MenuItemSeattle", @"Images/MenuItemSeattleDisabled");
 
             laMenuItem.Click += this.laMenuItem_Click;
             chicagoMenuItem.Click += this.chicagoMenuItem_Click;
@@ -53,7 +53,7 @@ namespace TorvoDor.AstroSmash
             sydneyMenuItem.Click += this.sydneyMenuItem_Click;
             tokyoMenuItem.Click += this.tokyoMenuItem_Click;
             torontoMenuItem.Click += this.torontoMenuItem_Click;
-            moscowMenuItem.Click += this.moscowMenuItem_Click;
+            seattleMenuItem.Click += this.seattleMenuItem_Click;
 
             this.menu.Add(laMenuItem);
             this.menu.Add(chicagoMenuItem);
@@ -61,18 +61,18 @@ namespace TorvoDor.AstroSmash
             this.menu.Add(sydneyMenuItem);
             this.menu.Add(tokyoMenuItem);
             this.menu.Add(torontoMenuItem);
-            this.menu.Add(moscowMenuItem);
+            this.menu.Add(seattleMenuItem);
 
             AstroSmashGame astroSmashGame = this.game as AstroSmashGame;
             bool isSelectableSet = false;
             
             if (astroSmashGame.PreviousSaveGameData.CurrentLevel < 6)
             {
-                moscowMenuItem.IsEnabled = false;
+                seattleMenuItem.IsEnabled = false;
             }
             else if (!isSelectableSet)
             {
-                this.menu.SelectedItem = moscowMenuItem;
+                this.menu.SelectedItem = seattleMenuItem;
                 isSelectableSet = true;
             }
             if (astroSmashGame.PreviousSaveGameData.CurrentLevel < 5)
@@ -189,9 +189,9 @@ namespace TorvoDor.AstroSmash
                         return;
                     }
 
-                    if (this.isStartGameMoscowRequested)
+                    if (this.isStartGameSeattleRequested)
                     {
-                        this.isStartGameMoscowRequested = false;
+                        this.isStartGameSeattleRequested = false;
                         this.OnStartGameRequested(6);
                         return;
                     }
@@ -244,11 +244,11 @@ namespace TorvoDor.AstroSmash
         #endregion
 
         #region Event handlers ...
-        private void moscowMenuItem_Click(object sender, System.EventArgs e)
+        private void seattleMenuItem_Click(object sender, System.EventArgs e)
         {
             if (this.State == ScreenState.Active)
             {
-                this.isStartGameMoscowRequested = true;
+                this.isStartGameSeattleRequested = true;
                 this.DoFadeOut();
             }
         }

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace TorvoDor.AstroSmash {
     public class SmokeTrailParticleEngine: ParticleEngine {
         internal GameObject2D FollowObject;
-        internal bool useFollowOpbjectPosition;
+        internal bool useFollowObjectPosition;
         public bool DeleteOnNextUpdate;
         private float gapFill;
         private float gapFillCount;
@@ -15,7 +15,7 @@ namespace TorvoDor.AstroSmash {
         public SmokeTrailParticleEngine(TorvoDorGame game, GameObject2D followObject, string textureName)
             : base(game, 0, textureName) {
             FollowObject = followObject;
-            useFollowOpbjectPosition = true;
+            useFollowObjectPosition = true;
             Initialize();
         }
 
@@ -23,7 +23,7 @@ namespace TorvoDor.AstroSmash {
             : base(game, 0, textureName) {
             FollowObject = followObject;
             Position = followPosition;
-            useFollowOpbjectPosition = false;
+            useFollowObjectPosition = false;
             Initialize();
         }
 
@@ -32,7 +32,7 @@ namespace TorvoDor.AstroSmash {
             : base(game, 0, textureName) {
             FollowObject = followObject;
             Position = followPosition;
-            useFollowOpbjectPosition = false;
+            useFollowObjectPosition = false;
             Initialize();
             this.blendState = blendState;
             this.minScale = minScale;
@@ -47,7 +47,7 @@ namespace TorvoDor.AstroSmash {
             : base(game, 0, textureName) {
             FollowObject = followObject;
             Position = followPosition;
-            useFollowOpbjectPosition = false;
+            useFollowObjectPosition = false;
             Initialize();
             this.blendState = blendState;
             this.minScale = minScale;
@@ -103,11 +103,11 @@ namespace TorvoDor.AstroSmash {
 
             int particlesAdded = 0;
             Vector2 rotatedPosition = Vector2.Zero;
-            Vector2 pos = useFollowOpbjectPosition ? FollowObject.Position : Position;
+            Vector2 pos = useFollowObjectPosition ? FollowObject.Position : Position;
             float rotation;
             float posX;
             float posY;
-            if (useFollowOpbjectPosition) {
+            if (useFollowObjectPosition) {
                 posX = pos.X + (FollowObject.Texture.Width * game.GameScaleVector3.X);
                 posY = pos.Y + (FollowObject.Texture.Height * game.GameScaleVector3.Y / 2);
             }

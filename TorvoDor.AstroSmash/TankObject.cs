@@ -85,32 +85,32 @@ namespace TorvoDor.AstroSmash
         {
             if (Texture != null)
             {
-                Vector3[] points2 = new Vector3[4];
+                Vector3[] points = new Vector3[4];
                 BoundingBox[] boundingBoxes3D = new BoundingBox[2];
-                points2[0] = new Vector3(Position3D.X + (40 * ObjectScale.X), Position3D.Y, 1);
-                points2[1] = new Vector3(Position3D.X + (64 * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), 1);
-                points2[2] = new Vector3(Position3D.X + (64 * ObjectScale.X), Position3D.Y, -1);
-                points2[3] = new Vector3(Position3D.X + (40 * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), -1);
-                boundingBoxes3D[0] = BoundingBox.CreateFromPoints(points2);
-                points2[0] = new Vector3(Position3D.X, Position3D.Y - (35 * ObjectScale.Y), 1);
-                points2[1] = new Vector3(Position3D.X + (Texture.Width * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), 1);
-                points2[2] = new Vector3(Position3D.X + (Texture.Width * ObjectScale.X), Position3D.Y - (35 * ObjectScale.Y), -1);
-                points2[3] = new Vector3(Position3D.X, Position3D.Y - (Texture.Height * ObjectScale.Y), -1);
-                boundingBoxes3D[1] = BoundingBox.CreateFromPoints(points2);
+                points[0] = new Vector3(Position3D.X + (40 * ObjectScale.X), Position3D.Y, 1);
+                points[1] = new Vector3(Position3D.X + (64 * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), 1);
+                points[2] = new Vector3(Position3D.X + (64 * ObjectScale.X), Position3D.Y, -1);
+                points[3] = new Vector3(Position3D.X + (40 * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), -1);
+                boundingBoxes3D[0] = BoundingBox.CreateFromPoints(points);
+                points[0] = new Vector3(Position3D.X, Position3D.Y - (35 * ObjectScale.Y), 1);
+                points[1] = new Vector3(Position3D.X + (Texture.Width * ObjectScale.X), Position3D.Y - (Texture.Height * ObjectScale.Y), 1);
+                points[2] = new Vector3(Position3D.X + (Texture.Width * ObjectScale.X), Position3D.Y - (35 * ObjectScale.Y), -1);
+                points[3] = new Vector3(Position3D.X, Position3D.Y - (Texture.Height * ObjectScale.Y), -1);
+                boundingBoxes3D[1] = BoundingBox.CreateFromPoints(points);
 
                 BoundingBoxes3D = boundingBoxes3D;
 
                 BoundingBox[] boundingBoxes2D = new BoundingBox[2];
-                points2[0] = new Vector3(Position.X + (40 * ObjectScale.X), Position.Y, 1);
-                points2[1] = new Vector3(Position.X + (64 * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), 1);
-                points2[2] = new Vector3(Position.X + (64 * ObjectScale.X), Position.Y, -1);
-                points2[3] = new Vector3(Position.X + (40 * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), -1);
-                boundingBoxes2D[0] = BoundingBox.CreateFromPoints(points2);
-                points2[0] = new Vector3(Position.X, Position.Y + (35 * ObjectScale.Y), 1);
-                points2[1] = new Vector3(Position.X + (Texture.Width * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), 1);
-                points2[2] = new Vector3(Position.X + (Texture.Width * ObjectScale.X), Position.Y + (35 * ObjectScale.Y), -1);
-                points2[3] = new Vector3(Position.X, Position.Y + (Texture.Height * ObjectScale.Y), -1);
-                boundingBoxes2D[1] = BoundingBox.CreateFromPoints(points2);
+                points[0] = new Vector3(Position.X + (40 * ObjectScale.X), Position.Y, 1);
+                points[1] = new Vector3(Position.X + (64 * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), 1);
+                points[2] = new Vector3(Position.X + (64 * ObjectScale.X), Position.Y, -1);
+                points[3] = new Vector3(Position.X + (40 * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), -1);
+                boundingBoxes2D[0] = BoundingBox.CreateFromPoints(points);
+                points[0] = new Vector3(Position.X, Position.Y + (35 * ObjectScale.Y), 1);
+                points[1] = new Vector3(Position.X + (Texture.Width * ObjectScale.X), Position.Y + (Texture.Height * ObjectScale.Y), 1);
+                points[2] = new Vector3(Position.X + (Texture.Width * ObjectScale.X), Position.Y + (35 * ObjectScale.Y), -1);
+                points[3] = new Vector3(Position.X, Position.Y + (Texture.Height * ObjectScale.Y), -1);
+                boundingBoxes2D[1] = BoundingBox.CreateFromPoints(points);
 
                 BoundingBoxes2D = boundingBoxes2D;
 

@@ -93,32 +93,32 @@ namespace TorvoDor.AstroSmash
          {
             for (int i = gameObjects.Count - 1; i >= 0 ; i--)
             {
-               UpgradeObject bullet = gameObjects[i] as UpgradeObject;
+               UpgradeObject upgradeObject = gameObjects[i] as UpgradeObject;
                
-               if (bullet != null)
+               if (upgradeObject != null)
                {
-                  if (bullet.IsFadeOut)
+                  if (upgradeObject.IsFadeOut)
                   {
-                     if (bullet.Color.R > 0)
+                     if (upgradeObject.Color.R > 0)
                      {
-                        bullet.Color.A = 0;
-                        bullet.Color.R -= 17;
-                        bullet.Color.G -= 17;
-                        bullet.Color.B -= 17;
+                        upgradeObject.Color.A = 0;
+                        upgradeObject.Color.R -= 17;
+                        upgradeObject.Color.G -= 17;
+                        upgradeObject.Color.B -= 17;
                      }
 
-                     bullet.Position = new Vector2((bullet.Position.X + (75 * scaleIncrease.X * bullet.ObjectScale.X)) + (bullet.Direction.X * bullet.Velocity.X), (bullet.Position.Y + (75 * scaleIncrease.Y * bullet.ObjectScale.Y)) + (bullet.Direction.Y * bullet.Velocity.Y));
-                     bullet.ObjectScale = new Vector2(bullet.ObjectScale.X - scaleIncrease.X, bullet.ObjectScale.Y - scaleIncrease.Y);
-                     bullet.currentFrame++;
+                     upgradeObject.Position = new Vector2((upgradeObject.Position.X + (75 * scaleIncrease.X * upgradeObject.ObjectScale.X)) + (upgradeObject.Direction.X * upgradeObject.Velocity.X), (upgradeObject.Position.Y + (75 * scaleIncrease.Y * upgradeObject.ObjectScale.Y)) + (upgradeObject.Direction.Y * upgradeObject.Velocity.Y));
+                     upgradeObject.ObjectScale = new Vector2(upgradeObject.ObjectScale.X - scaleIncrease.X, upgradeObject.ObjectScale.Y - scaleIncrease.Y);
+                     upgradeObject.currentFrame++;
                   }
                   else
                   {
-                     bullet.Position = new Vector2(bullet.Position.X + (bullet.Direction.X * bullet.Velocity.X), bullet.Position.Y + (bullet.Direction.Y * bullet.Velocity.Y));
+                     upgradeObject.Position = new Vector2(upgradeObject.Position.X + (upgradeObject.Direction.X * upgradeObject.Velocity.X), upgradeObject.Position.Y + (upgradeObject.Direction.Y * upgradeObject.Velocity.Y));
                   }
 
-                  if (!bullet.IsOnScreen || bullet.currentFrame > 30 || bullet.ObjectScale.X < 0 || bullet.ObjectScale.Y < 0)
+                  if (!upgradeObject.IsOnScreen || upgradeObject.currentFrame > 30 || upgradeObject.ObjectScale.X < 0 || upgradeObject.ObjectScale.Y < 0)
                   {
-                     Remove(bullet);
+                     Remove(upgradeObject);
                   }
                }
             }
@@ -128,16 +128,16 @@ namespace TorvoDor.AstroSmash
 
       protected override GameObject ResetState(GameObject gameObject)
       {
-         UpgradeObject _gameObject = gameObject as UpgradeObject;
+         UpgradeObject upgradeObject = gameObject as UpgradeObject;
 
-         _gameObject.Position = Vector2.Zero;
-         _gameObject.ObjectScale = new Vector2(game.GameScaleVector2.X, game.GameScaleVector2.Y);
-         _gameObject.Velocity.Y = 4 * game.GameScaleVector2.Y;
-         _gameObject.currentFrame = 1;
-         _gameObject.IsFadeOut = false;
-         _gameObject.Color = Color.White;
+         upgradeObject.Position = Vector2.Zero;
+         upgradeObject.ObjectScale = new Vector2(game.GameScaleVector2.X, game.GameScaleVector2.Y);
+         upgradeObject.Velocity.Y = 4 * game.GameScaleVector2.Y;
+         upgradeObject.currentFrame = 1;
+         upgradeObject.IsFadeOut = false;
+         upgradeObject.Color = Color.White;
 
-         return _gameObject;
+         return upgradeObject;
       }
     
       private UpgradeType GetRandomUpgradeType()

@@ -75,10 +75,10 @@ namespace TorvoDor.GameLibrary
 			}
 		}
 
-		public static bool IsMouseOnScreen(ScreenCoordinates boundry)
+		public static bool IsMouseOnScreen(ScreenCoordinates boundary)
 		{
-			MouseState MS = Mouse.GetState();
-			return MS.Y > boundry.Top && MS.Y < boundry.Bottom && MS.X > boundry.Left && MS.X < boundry.Right;
+			MouseState mouseState = Mouse.GetState();
+			return mouseState.Y > boundary.Top && mouseState.Y < boundary.Bottom && mouseState.X > boundary.Left && mouseState.X < boundary.Right;
 		}
         
         #region Public Players Intentions... see readme...

@@ -266,9 +266,9 @@ namespace AstroSmash.Tests
             TankObject tank = GameRun.Get<TankObject>(game, "tank");
             GameRun.Set(game, "lives", 1);
             foreach (object step in run.Until(() => !tank.UpdateColorRequired, 600, "the ship to be hit again")) yield return step;
-            AcidDropObject drop = game.acidDropMananger.CreateGameObject() as AcidDropObject;
+            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
             drop.Position = tank.Position + new Microsoft.Xna.Framework.Vector2(45, 10);
-            game.acidDropMananger.DropAcidDrop(drop);
+            game.acidDropManager.DropAcidDrop(drop);
             foreach (object step in run.Until(() => game.IsGameOver, 120, "the ship hit")) yield return step;
             foreach (object step in run.Until(() => run.Screen<GameOverScreen>() != null, 900, "the game-over screen")) yield return step;
         }

@@ -58,7 +58,7 @@ namespace AstroSmash.Tests
             // an acid drop on the middle of the ship: the 2D manager finds it, and not once it is away
             TankManager tanks = GameRun.Get<TankManager>(game, "tankManager");
             TankObject tank = GameRun.Get<TankObject>(game, "tank");
-            AcidDropObject drop = game.acidDropMananger.CreateGameObject() as AcidDropObject;
+            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
             GameObject2D tankHit;
             drop.Position = tank.Position + new Vector2(45, 10);
             Assert.True(tanks.IsCollision(drop, out tankHit), "an acid drop on the ship");

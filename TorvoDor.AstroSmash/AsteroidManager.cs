@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 
 using TorvoDor.GameLibrary;
-using TorvoDor.AstroSmash;
 
 #endregion
 
@@ -47,9 +46,9 @@ namespace TorvoDor.AstroSmash
 			// Asteroid manager cache is activated by default
 			this.UseGameObjectCaching = true;
 
-			BasicEffect basicEffect = ((game as Game).Content.Load<Model>("Models/Asteroid").Meshes[0].Effects[0] as BasicEffect);
-			BasicEffect unstableBasicEffect = ((game as Game).Content.Load<Model>("Models/UnstableAsteroid").Meshes[0].Effects[0] as BasicEffect);
-			BasicEffect frozenBasicEffect = ((game as Game).Content.Load<Model>("Models/FrozenAsteroid").Meshes[0].Effects[0] as BasicEffect);
+			BasicEffect basicEffect = (game.Content.Load<Model>("Models/Asteroid").Meshes[0].Effects[0] as BasicEffect);
+			BasicEffect unstableBasicEffect = (game.Content.Load<Model>("Models/UnstableAsteroid").Meshes[0].Effects[0] as BasicEffect);
+			BasicEffect frozenBasicEffect = (game.Content.Load<Model>("Models/FrozenAsteroid").Meshes[0].Effects[0] as BasicEffect);
 
 			unstableBasicEffect.EnableDefaultLighting();
 			unstableBasicEffect.DirectionalLight0.Enabled = true;
@@ -262,7 +261,7 @@ namespace TorvoDor.AstroSmash
 			asteroid.Velocity.Y = RandomizationHelper.GetRandomNumber( Behavior.MinVelocity.Y, Behavior.MaxVelocity.Y ) * game.GameScaleVector3.Y;
 			asteroid.Velocity.X = RandomizationHelper.GetRandomNumber( Behavior.MinVelocity.X, Behavior.MaxVelocity.X ) * game.GameScaleVector3.X * asteroid.Direction.X;
 			asteroid.IsUnstable = false;
-			asteroid.IsFrozen = EnableFrozenAsteroids && ( asteroid.UnifiedScale > 2.8f ) ? true : false;
+			asteroid.IsFrozen = EnableFrozenAsteroids && ( asteroid.UnifiedScale > 2.8f );
 			asteroid.unstableDuration = 180;
 			asteroid.unstableInterval = 1;
 			asteroid.unstableIntervalFrame = 0;

@@ -25,11 +25,11 @@ namespace TorvoDor.AstroSmash
             // Title
             titleTexture = game.Content.Load<Texture2D>( @"Images/ControllerLayoutScreenTitle" );
 
-            titleTexturePosition = new Vector2( (float)( game.ScreenCoordinates2D.Center.X - titleTexture.Width / 2 * game.GameScaleVector3.X ),
+            titleTexturePosition = new Vector2( game.ScreenCoordinates2D.Center.X - titleTexture.Width / 2 * game.GameScaleVector3.X,
                 150f * game.GameScaleVector3.Y );
             // ControllerLayout
             this.backgroundTexture = game.Content.Load<Texture2D>( @"Images/ControllerLayout" );
-            backgroundTexturePosition = new Vector2( (float)( game.ScreenCoordinates2D.Center.X - backgroundTexture.Width / 2 * game.GameScaleVector3.X )
+            backgroundTexturePosition = new Vector2( game.ScreenCoordinates2D.Center.X - backgroundTexture.Width / 2 * game.GameScaleVector3.X
                 , 325f * game.GameScaleVector3.Y );
             // Texts
             goBackTexture = game.Content.Load<Texture2D>( @"Images/GoBack" );

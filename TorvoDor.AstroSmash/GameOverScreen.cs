@@ -56,9 +56,9 @@ namespace TorvoDor.AstroSmash
             gameOverDetailsTexture = game.Content.Load<Texture2D>( @"Images/GameOverDetails" );
             font = game.Content.Load<SpriteFont>( @"Fonts/GameOverScoreDetailsFont" );
 
-            titleTexturePosition = new Vector2( (float)( game.ScreenCoordinates2D.Center.X - titleTexture.Width / 2 * game.GameScaleVector2.X ),
+            titleTexturePosition = new Vector2( game.ScreenCoordinates2D.Center.X - titleTexture.Width / 2 * game.GameScaleVector2.X,
                250f * game.GameScaleVector2.Y );
-            gameOverDetailsTexturePosition = new Vector2( (float)( game.ScreenCoordinates2D.Center.X - gameOverDetailsTexture.Width / 2 * game.GameScaleVector2.X ),
+            gameOverDetailsTexturePosition = new Vector2( game.ScreenCoordinates2D.Center.X - gameOverDetailsTexture.Width / 2 * game.GameScaleVector2.X,
                 450f * game.GameScaleVector2.Y );
 
             highScorePosition = new Vector2( gameOverDetailsTexturePosition.X + 600f * game.GameScaleVector2.X,

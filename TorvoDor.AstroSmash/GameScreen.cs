@@ -2918,7 +2918,7 @@ namespace TorvoDor.AstroSmash
             if (instance == null)
             {
                 instance = game.Content.Load<SoundEffect>("Sound/MissileAsteroidExplosion").CreateInstance();
-                instance.Volume = 0.1f * (game as AstroSmashGame).SoundLevel;
+                instance.Volume = 0.1f * game.SoundLevel;
                 asteroidExplodeSoundInstances.Add(instance);
             }
 
@@ -2943,7 +2943,7 @@ namespace TorvoDor.AstroSmash
             if (instance == null)
             {
                 instance = game.Content.Load<SoundEffect>("Sound/FrozenAsteroidExplosion").CreateInstance();
-                instance.Volume = 0.1f * (game as AstroSmashGame).SoundLevel;
+                instance.Volume = 0.1f * game.SoundLevel;
                 this.frozenAsteroidExplodeSoundInstances.Add(instance);
             }
 
@@ -2968,7 +2968,7 @@ namespace TorvoDor.AstroSmash
             if (instance == null)
             {
                 instance = game.Content.Load<SoundEffect>("Sound/Bullet").CreateInstance();
-                instance.Volume = 0.1f * (game as AstroSmashGame).SoundLevel;
+                instance.Volume = 0.1f * game.SoundLevel;
                 this.fireBulletSoundInstances.Add(instance);
             }
 
@@ -2993,7 +2993,7 @@ namespace TorvoDor.AstroSmash
             if (instance == null)
             {
                 instance = game.Content.Load<SoundEffect>("Sound/MissileLaunch").CreateInstance();
-                instance.Volume = 0.1f * (game as AstroSmashGame).SoundLevel;
+                instance.Volume = 0.1f * game.SoundLevel;
                 this.fireMissileSoundInstances.Add(instance);
             }
 
@@ -3227,8 +3227,7 @@ namespace TorvoDor.AstroSmash
                     }
 
                     //Show the proper tip for the type of upgrade
-                    AstroSmashGame temp = (AstroSmashGame)game;
-                    if (temp.PreviousSaveGameData.ShowUpgradeTips)
+                    if (((AstroSmashGame)game).PreviousSaveGameData.ShowUpgradeTips)
                     {
                         bool isFirstOfKind = false;
                         foreach (UpgradeType upgrade in upgradeManager.FirstUpgrades)
@@ -3602,7 +3601,7 @@ namespace TorvoDor.AstroSmash
             score.Font = game.Content.Load<SpriteFont>("Fonts/GoodTimes50Font");
             score.ScaleIncrease = new Vector2(0.035f * game.GameScaleVector3.X, 0.035f * game.GameScaleVector3.Y);
             score.ObjectScale = new Vector2(0.001f * game.GameScaleVector2.X, 0.001f * game.GameScaleVector2.Y);
-            score.Size = score.Font.MeasureString(score.Score.ToString());
+            score.Size = score.Font.MeasureString(score.Score);
             score.Position = new Vector2(asteroidObject.Position2D.X - ((score.Size.X / 2) * score.ObjectScale.X), asteroidObject.Position2D.Y);
             score.WaitToFadeFrameCount = 5;
             score.IncreaseScaleStopPointFrameCount = 15;
@@ -3635,7 +3634,7 @@ namespace TorvoDor.AstroSmash
             score.Font = game.Content.Load<SpriteFont>("Fonts/AnnouncementFont");
             score.ScaleIncrease = new Vector2(0.015f * game.GameScaleVector2.X, 0.015f * game.GameScaleVector2.Y);
             score.ObjectScale = new Vector2(0.001f * game.GameScaleVector2.X, 0.001f * game.GameScaleVector2.Y);
-            score.Size = score.Font.MeasureString(score.Score.ToString());
+            score.Size = score.Font.MeasureString(score.Score);
             score.Position = new Vector2(gameScreenCoordinates2D.Center.X - ((score.Size.X / 2) * score.ObjectScale.X), position);
             score.WaitToFadeFrameCount = 120;
             score.IncreaseScaleStopPointFrameCount = 60;
@@ -3686,8 +3685,7 @@ namespace TorvoDor.AstroSmash
         /// <param name="e">Event args.</param>
         void tipMessageBox_ButtonXClicked(object sender, EventArgs e)
         {
-            AstroSmashGame temp = (AstroSmashGame)game;
-            temp.PreviousSaveGameData.ShowUpgradeTips = false;
+            ((AstroSmashGame)game).PreviousSaveGameData.ShowUpgradeTips = false;
             ManageMessageBoxEvents(true);
         }
 

@@ -51,7 +51,7 @@ namespace TorvoDor.AstroSmash
                 null,
                 "Images/MenuItemSelectedLevelIndicator",
                 "Images/MenuItemLevelIndicator",
-                ((AstroSmashGame)game).SoundLevel,
+                game.SoundLevel,
                 "Muted");
             soundLevelMenuItem.LevelIndicatorChanged += new ValueChangedEventHandler(soundLevelMenuItem_LevelIndicatorChanged);
             soundLevelMenuItem.MenuLevelIndicatorSound = game.Content.Load<SoundEffect>("Sound/MenuLevelIndicator");
@@ -62,7 +62,7 @@ namespace TorvoDor.AstroSmash
                 null,
                 "Images/MenuItemSelectedLevelIndicator",
                 "Images/MenuItemLevelIndicator",
-                ((AstroSmashGame)game).MusicLevel,
+                game.MusicLevel,
                 "Muted");
             musicLevelMenuItem.LevelIndicatorChanged += new ValueChangedEventHandler(musicLevelMenuItem_LevelIndicatorChanged);
             musicLevelMenuItem.MenuLevelIndicatorSound = game.Content.Load<SoundEffect>("Sound/MenuLevelIndicator");

@@ -86,9 +86,7 @@ namespace TorvoDor.GameLibrary
 		{
 			get
 			{
-				bool result = false;
-				result = IsGamePadMoveRightPressed;
-				return ( result );
+				return (IsGamePadMoveRightPressed);
 			}
 		}
 
@@ -99,9 +97,7 @@ namespace TorvoDor.GameLibrary
 		{
 			get
 			{
-				bool result = false;
-				result = IsGamePadMoveLeftPressed;
-				return ( result );
+				return (IsGamePadMoveLeftPressed);
 			}
 		}
 
@@ -109,9 +105,7 @@ namespace TorvoDor.GameLibrary
         {
             get
             {
-                bool result = false;
-                result = IsGamePadRightTriggerPressed;
-                return ( result );
+                return (IsGamePadRightTriggerPressed);
             }
         }
 

@@ -106,7 +106,7 @@ namespace TorvoDor.GameLibrary
             Rotation = RandomizationHelper.GetRandomNumber(0, MathHelper.TwoPi);
 
             this.gravityFactor = gravityFactor * gameScale.Y;
-            gravityFactorChangeUnit = (float)0.14 * gameScale.Y;//keep changing the gravity pull factor
+            gravityFactorChangeUnit = 0.14f * gameScale.Y;//keep changing the gravity pull factor
 
             if (this.gravityFactor != 0)
             {

@@ -1229,10 +1229,10 @@ namespace TorvoDor.AstroSmash
 
         private void gameOverScreen_RestartLevelRequested(object sender, EventArgs e)
         {
-            int currentLevel = gameOverScreen.LastLevel - 1;
+            int lastStartLevelIndex = gameOverScreen.LastLevel - 1;
             gameOverScreen.Close();
 
-            LoadGameScreen(currentLevel);
+            LoadGameScreen(lastStartLevelIndex);
         }
 
         private void gameOverScreen_ScreenStateChanged(object sender, ScreenStateChangedEventArgs e)

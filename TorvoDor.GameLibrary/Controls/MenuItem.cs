@@ -380,7 +380,7 @@ namespace TorvoDor.GameLibrary.Controls
         #endregion
 
         /// <summary>
-        /// Plays menu move sound
+        /// Plays menu level indicator sound
         /// </summary>
         public void PlayMenuLevelIndicatorSound(Int32 volume)
         {

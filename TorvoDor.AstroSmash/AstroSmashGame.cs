@@ -996,7 +996,7 @@ namespace TorvoDor.AstroSmash
                     container = storageDevice.EndOpenContainer(openStorageContainerResult);
 
                     // load from the storage container
-                    // Check to see whether the save exists; should be null if file didn't exist or exists but corrupt.
+                    // Check to see whether the save exists; the defaults stay if file didn't exist or exists but corrupt.
                     if (container != null && container.FileExists("HighScore"))
                     {
                         if (Guide.IsTrialMode)
@@ -1019,6 +1019,10 @@ namespace TorvoDor.AstroSmash
                             }
                         }
                     }
+                }
+                catch (InvalidOperationException)
+                {
+                    // a corrupt or truncated save: keep the default values
                 }
                 finally
                 {
@@ -1102,6 +1106,9 @@ namespace TorvoDor.AstroSmash
                     openStorageContainerResult.AsyncWaitHandle.Close();
                     openStorageContainerResult = null;
                 }
+
+                if (container != null && !container.IsDisposed)
+                    container.Dispose();
 
                 if (stream != null)
                     stream.Close();

@@ -90,7 +90,8 @@ namespace TorvoDor.AstroSmash
               friendlyVehicle.Color.G += (byte)friendlyVehicle.ColorIncrease;
               friendlyVehicle.Color.B += (byte)friendlyVehicle.ColorIncrease;
 
-              if (friendlyVehicle.Color.R < 0 || friendlyVehicle.Color.R > 255)
+              // the byte wraps round when the step goes past 0 or 255
+              if (friendlyVehicle.Color.R < friendlyVehicle.ColorIncrease || friendlyVehicle.Color.R > 255 + friendlyVehicle.ColorIncrease)
               {
                 friendlyVehicle.ColorIncrease *= -1;
 
@@ -176,7 +177,7 @@ namespace TorvoDor.AstroSmash
         }
         else
         {
-          startX = ScreenCoordinates.Left - ((int)(friendlyVehicle.Texture.Width * game.GameScaleVector2.Y));
+          startX = ScreenCoordinates.Left - ((int)(friendlyVehicle.Texture.Width * game.GameScaleVector2.X));
         }
 
         int startY = RandomizationHelper.GetRandomNumber(

@@ -47,7 +47,7 @@ namespace TorvoDor.AstroSmash
          {
             int index = 0;
             int thickness = 17;
-            int length = (int)Math.Sqrt(Math.Pow(ScreenCoordinates.Height / game.GameScaleVector3.X, 2) + Math.Pow(ScreenCoordinates.Width / game.GameScaleVector3.Y, 2));
+            int length = (int)Math.Sqrt(Math.Pow(ScreenCoordinates.Height / game.GameScaleVector3.Y, 2) + Math.Pow(ScreenCoordinates.Width / game.GameScaleVector3.X, 2));
             Color coreColor = new Color(15, 0, 0, 0);
             byte[] colorTable = { 10, 20, 30, 40, 50, 60, 70, 80, 255, 80, 70, 60, 50, 40, 30, 20, 10 };
 
@@ -56,11 +56,11 @@ namespace TorvoDor.AstroSmash
 
             for (int y = 0; y < thickness; y++)
             {
+               coreColor.R = colorTable[y];
                for (int x = 0; x < length; x++)
                {
                   colors[index++] = coreColor;
                }
-               coreColor.R = colorTable[y];
             }
             laserScope.Texture.SetData<Color>(colors);
 

@@ -181,8 +181,8 @@ namespace TorvoDor.AstroSmash
       isSliding = true;
       isSlideComplete = false;
 
-      // Play the slide...
-      if (directionY < 0)
+      // Play the slide: a pressed button closes the box
+      if (isButtonAPressed || isButtonBPressed || isButtonXPressed || isButtonYPressed)
       {
         CloseSound.Play();
       }

@@ -174,7 +174,7 @@ namespace TorvoDor.AstroSmash {
         }
 
         void OnResumeRequested() {
-            if (State == ScreenState.Active) {
+            if (!IsFadingOut && State == ScreenState.Active) {
                 isResumeRequested = true;
                 DoFadeOut();
             }

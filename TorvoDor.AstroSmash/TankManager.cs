@@ -127,7 +127,8 @@ namespace TorvoDor.AstroSmash
                             tankObject.Color.G += (byte)tankObject.ColorIncrease;
                             tankObject.Color.B += (byte)tankObject.ColorIncrease;
 
-                            if (tankObject.Color.R < 0 || tankObject.Color.R > 255)
+                            // the byte wraps round when the step goes past 0 or 255
+                            if (tankObject.Color.R < tankObject.ColorIncrease || tankObject.Color.R > 255 + tankObject.ColorIncrease)
                             {
                                 tankObject.ColorIncrease *= -1;
                                 tankObject.Color.A = 0; // opacity

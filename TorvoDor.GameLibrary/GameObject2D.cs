@@ -104,7 +104,7 @@ namespace TorvoDor.GameLibrary
             }
             else
             {
-                allowedDistance = (int)(this.Texture.Width * Game.GameScaleVector2.Y);
+                allowedDistance = (int)(this.Texture.Width * Game.GameScaleVector2.X);
             }
 
             this.topOffScreenBorder = this.ScreenCoordinates.Top - allowedDistance;

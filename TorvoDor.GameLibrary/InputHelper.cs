@@ -291,7 +291,7 @@ namespace TorvoDor.GameLibrary
 		{
 			get
 			{
-				if (GamePadStateDefaultDeadZone.ThumbSticks.Right.X != 0)
+				if (GamePadStateDefaultDeadZone.ThumbSticks.Right.X != 0 || GamePadStateDefaultDeadZone.ThumbSticks.Right.Y != 0)
 				{
 					return (GamePadStateDefaultDeadZone.ThumbSticks.Right.Y > 0);
 				}
@@ -311,6 +311,7 @@ namespace TorvoDor.GameLibrary
 				{
 					if (!Game.IsPlayerIndexSet)
 					{
+						isGamePadStartPressed = true;
 						return (TrySetPlayerIndex());
 					}
 					if (GamePadStateDefaultDeadZone.IsButtonDown(Buttons.Start) && !isGamePadStartPressed)

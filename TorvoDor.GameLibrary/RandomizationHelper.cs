@@ -30,7 +30,7 @@ namespace TorvoDor.GameLibrary
             //i think knowing below logic is overkill, so just use the code (no need to understand below)
             //in case you want to know, i am setting this such that if someone pops out of 100 sided dice, then return a negative
             //else return a positive. I could have also used 50% sided dice
-            if (randomNo > 50)
+            if (randomNo >= 50)
             {
                 //set it to negative
                 signType = SignType.Negative;
@@ -50,7 +50,7 @@ namespace TorvoDor.GameLibrary
             int randomNo = random.Next(0, 100);
 
             //logic to figure out negative or positive
-            if (randomNo > 50)
+            if (randomNo >= 50)
             {
                 //return it to negative
                 return -1;

@@ -177,6 +177,8 @@ namespace TorvoDor.GameLibrary
                         //now allow the event to raise
                         OnExitRequested(false);
                     }
+
+                    return;
                 }
 
                 if (fadeColor.A + fadeStep > 255)

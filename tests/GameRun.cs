@@ -204,6 +204,13 @@ namespace AstroSmash.Tests
             foreach (object step in Seen(() => Pad.IsButtonUp(button))) yield return step;
         }
 
+        /// <summary>Holds a button down, or lets it go, and waits until the gamepad reports it.</summary>
+        public IEnumerable Hold(Buttons button, bool down)
+        {
+            VirtualPad.Button(joystick, button, down);
+            return Until(() => Pad.IsButtonDown(button) == down, 60, "the gamepad");
+        }
+
         /// <summary>Pulls a trigger (axis 4 left, 5 right) and lets it go.</summary>
         public IEnumerable Pull(int trigger)
         {
@@ -223,7 +230,7 @@ namespace AstroSmash.Tests
             foreach (object step in Seen(() => Pad.ThumbSticks.Left.X == 0f)) yield return step;
         }
 
-        /// <summary>Sets an axis: 0 left stick X, 1 left stick Y, 4 left trigger, 5 right trigger; value -1..1.</summary>
+        /// <summary>Sets an axis: 0 left stick X, 1 left stick Y, 3 right stick Y, 4 left trigger, 5 right trigger; value -1..1.</summary>
         public void Axis(int axis, float value)
         {
             VirtualPad.Axis(joystick, axis, value);

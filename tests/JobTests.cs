@@ -1,7 +1,9 @@
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using TorvoDor.AstroSmash;
 using TorvoDor.GameLibrary;
@@ -22,6 +24,17 @@ namespace AstroSmash.Tests
         private static MenuItem Item(Screen screen, int index)
         {
             return GameRun.Get<Collection<MenuItem>>(GameRun.Get<Menu>(screen, "menu"), "items")[index];
+        }
+
+        /// <summary>Follows a flashing colour for some frames: it steps between 0 and 255 and never wraps round.</summary>
+        private static IEnumerable Flashes(GameRun run, System.Func<Color> color)
+        {
+            for (int frame = 0; frame < 15; frame++)
+            {
+                byte red = color().R;
+                yield return null;
+                Assert.True(System.Math.Abs(color().R - red) <= 51, "the colour stepped from " + red + " to " + color().R);
+            }
         }
 
         [Fact]
@@ -102,6 +115,15 @@ namespace AstroSmash.Tests
                 run.Axis(0, 0f);
                 foreach (object step in run.Until(() => tank.SmokeTrailThruster == null, 60, "the ship at rest")) yield return step;
             }
+
+            // a satellite entering the play field flashes in the safe zone
+            FriendlyVehicleManager vehicles = GameRun.Get<FriendlyVehicleManager>(game, "friendlyVehicleManager");
+            vehicles.RemoveAll();
+            yield return null;
+            FriendlyVehicleObject satellite = vehicles.CreateGameObject() as FriendlyVehicleObject;
+            vehicles.LaunchFriendlyVehicle(satellite, new Vector2(3, 0), Vector2.UnitX, FriendlyVehicleType.Satellite);
+            Assert.Contains(satellite, vehicles.GameObjects);
+            foreach (object step in Flashes(run, () => satellite.Color)) yield return step;
 
             // the tank manager stopped and started again, as the game screen starts it: the ship still moves
             TankManager tanks = GameRun.Get<TankManager>(game, "tankManager");
@@ -200,7 +222,19 @@ namespace AstroSmash.Tests
 
             foreach (object step in Pause(run)) yield return step;
             Assert.Null(run.Screen<GameScreen>());
-            foreach (object step in run.Choose(run.Screen<PauseScreen>(), 0)) yield return step;
+
+            // Start while Options fades out: Options opens, the fade ends clear, and B returns to the pause menu
+            PauseScreen pause = run.Screen<PauseScreen>();
+            foreach (object step in run.Choose(pause, 2)) yield return step;
+            Assert.True(pause.IsFadingOut);
+            foreach (object step in run.Press(Buttons.Start)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<OptionsScreen>() != null, 200, "options")) yield return step;
+            Assert.Null(run.Screen<GameScreen>());
+            Assert.Equal(0, GameRun.Get<Color>(pause, "fadeColor").A);
+            foreach (object step in run.Frames(10)) yield return step;
+            foreach (object step in run.Press(Buttons.B)) yield return step;
+            foreach (object step in run.Until(() => run.Screen<PauseScreen>() == pause, 200, "the pause menu")) yield return step;
+            foreach (object step in run.Choose(pause, 0)) yield return step;
             foreach (object step in run.Until(() => run.Screen<GameScreen>() == game && run.Screen<PauseScreen>() == null, 200, "the play field")) yield return step;
             Assert.Single(tanks.GameObjects);
             Assert.Contains(asteroid, asteroids.GameObjects);
@@ -285,6 +319,15 @@ namespace AstroSmash.Tests
             foreach (object step in run.ToLevel()) yield return step;
             GameScreen game = run.Screen<GameScreen>();
             GameRun.Set(game, "score", 1234);
+
+            // a hit ship flashes
+            TankObject tank = GameRun.Get<TankObject>(game, "tank");
+            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
+            drop.Position = tank.Position + new Vector2(45, 10);
+            game.acidDropManager.DropAcidDrop(drop);
+            foreach (object step in run.Until(() => tank.UpdateColorRequired, 120, "the ship hit")) yield return step;
+            foreach (object step in Flashes(run, () => tank.Color)) yield return step;
+
             foreach (object step in LoseTheLastLife(run, game)) yield return step;
             GameOverScreen over = run.Screen<GameOverScreen>();
             Assert.Equal(1234, GameRun.Get<int>(over, "score"));
@@ -369,6 +412,7 @@ namespace AstroSmash.Tests
             GameScreen game = run.Screen<GameScreen>();
 
             foreach (object step in CatchUpgrade(run, game, UpgradeType.Missile)) yield return step;
+            run.Screen<MessageBox>().OpenSound = null; // closing plays the close sound
             foreach (object step in run.Press(Buttons.A)) yield return step;
             foreach (object step in run.Until(() => game.State == ScreenState.Active, 120, "play")) yield return step;
             Assert.True(run.AstroSmash.PreviousSaveGameData.ShowUpgradeTips);
@@ -377,6 +421,17 @@ namespace AstroSmash.Tests
             foreach (object step in run.Press(Buttons.X)) yield return step;
             foreach (object step in run.Until(() => game.State == ScreenState.Active, 120, "play")) yield return step;
             Assert.False(run.AstroSmash.PreviousSaveGameData.ShowUpgradeTips);
+
+            // the right stick aims the laser scope, brightest in its middle row
+            LaserScopeManager scopes = GameRun.Get<LaserScopeManager>(game, "laserScopeManager");
+            run.Axis(3, -1f);
+            foreach (object step in run.Until(() => scopes.IsInitialized, 60, "the laser scope")) yield return step;
+            run.Axis(3, 0f);
+            Texture2D beam = GameRun.Get<LaserScopeObject>(game, "laserScope").Texture;
+            Color[] colors = new Color[beam.Width * beam.Height];
+            beam.GetData(colors);
+            Assert.Equal(255, colors[beam.Width * (beam.Height / 2)].R);
+            Assert.Equal(colors[0].R, colors[beam.Width * (beam.Height - 1)].R);
         }
 
         [Fact]
@@ -432,6 +487,11 @@ namespace AstroSmash.Tests
             Assert.True(Item(select, 1).IsEnabled);
             Assert.False(Item(select, 2).IsEnabled);
             Assert.Equal(1, GameRun.SelectedIndex(select));
+
+            // a truncated save loads as a new one
+            File.WriteAllText(GameRun.SaveFile, File.ReadAllText(GameRun.SaveFile).Substring(0, 60));
+            run.AstroSmash.LoadGameData();
+            Assert.Equal(0, run.AstroSmash.PreviousSaveGameData.CurrentLevel);
         }
     }
 }

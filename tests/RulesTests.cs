@@ -84,6 +84,17 @@ namespace AstroSmash.Tests
 
         private static IEnumerable ScreenStates(GameRun run)
         {
+            // Start held down on the title screen signs the player in as one press, not one a frame
+            foreach (object step in run.Until(() => run.Screen<MainScreen>() != null, 300, "the title screen")) yield return step;
+            MainScreen title = run.Screen<MainScreen>();
+            title.State = ScreenState.InputDisabled;
+            foreach (object step in run.Hold(Buttons.Start, true)) yield return step;
+            Assert.True(InputHelper.IsGamePadStartPressed);
+            yield return null;
+            Assert.False(InputHelper.IsGamePadStartPressed, "Start held is pressed once");
+            foreach (object step in run.Hold(Buttons.Start, false)) yield return step;
+            title.State = ScreenState.Active;
+
             foreach (object step in run.ToMainMenu()) yield return step;
             MainScreen main = run.Screen<MainScreen>();
             foreach (ScreenState state in new[] { ScreenState.InputDisabled, ScreenState.TransitionOn })
@@ -98,12 +109,32 @@ namespace AstroSmash.Tests
             }
             main.State = ScreenState.Active;
 
-            // a disabled item is passed over going up
+            // a disabled item is passed over going up and down
             foreach (object step in run.Choose(main, 3, false)) yield return step;
             GameRun.Get<Collection<MenuItem>>(GameRun.Get<Menu>(main, "menu"), "items")[2].IsEnabled = false;
             foreach (object step in run.Press(Buttons.DPadUp)) yield return step;
             Assert.Equal(1, GameRun.SelectedIndex(main));
-            Assert.Null(new Menu(run.AstroSmash).SelectedItem);
+            foreach (object step in run.Press(Buttons.DPadDown)) yield return step;
+            Assert.Equal(3, GameRun.SelectedIndex(main));
+
+            // an item added after one is removed takes the next place below the others
+            Menu menu = new Menu(run.AstroSmash);
+            Assert.Null(menu.SelectedItem);
+            menu.Position = new Vector2(500, 500);
+            for (int i = 0; i < 3; i++)
+                menu.Add(new MenuItem(run.AstroSmash, "Images/MenuItemOptionsSelected", "Images/MenuItemOptions", null));
+            Collection<MenuItem> items = GameRun.Get<Collection<MenuItem>>(menu, "items");
+            float spacing = items[1].Position.Y - items[0].Position.Y;
+            menu.Remove(items[2]);
+            menu.Add(new MenuItem(run.AstroSmash, "Images/MenuItemOptionsSelected", "Images/MenuItemOptions", null));
+            Assert.Equal(items[1].Position.Y + spacing, items[2].Position.Y);
+
+            // the right stick pushed straight up is active
+            run.Axis(3, -1f);
+            foreach (object step in run.Until(() => GamePad.GetState(PlayerIndex.One).ThumbSticks.Right.Y > 0.5f, 60, "the right stick")) yield return step;
+            yield return null;
+            Assert.True(InputHelper.IsGamePadRightTSActive);
+            run.Axis(3, 0f);
 
             // Alt+Enter held for several frames toggles full screen once, and again once pressed anew
             List<Keys> keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -121,6 +152,19 @@ namespace AstroSmash.Tests
             yield return null;
             Assert.False(run.AstroSmash.ScreenManager.Exists(main));
             Assert.Null(GameRun.Get<MainScreen>(run.AstroSmash, "mainScreen"));
+        }
+
+        [Fact]
+        public void RandomSignsAreEvenlySplit()
+        {
+            int negatives = 0, negativeTypes = 0;
+            for (int i = 0; i < 1000000; i++)
+            {
+                negatives += RandomizationHelper.GetRandomSign() < 0 ? 1 : 0;
+                negativeTypes += RandomizationHelper.GetRandomSignType() == SignType.Negative ? 1 : 0;
+            }
+            Assert.InRange(negatives, 495000, 505000);
+            Assert.InRange(negativeTypes, 495000, 505000);
         }
 
         [Fact]

@@ -196,7 +196,7 @@ namespace TorvoDor.GameLibrary.Controls
             {
                 // cycles bottom to top
                 if (this.SelectedIndex < this.items.Count - 1 &&
-                    this.items[this.SelectedIndex + 1].IsEnabled)
+                    this.items.Skip(this.SelectedIndex + 1).Any(item => item.IsEnabled))
                 {
                     for (Int32 i = (this.SelectedIndex + 1); i <= this.items.Count - 1; i++)
                     {
@@ -281,7 +281,7 @@ namespace TorvoDor.GameLibrary.Controls
 
             if (lastItem != null)
             {
-                this.nextAvailablePosition.Y += vMargin + lastItem.Height;
+                this.nextAvailablePosition.Y = lastItem.Position.Y + vMargin + lastItem.Height;
             }
 
             return nextAvailablePosition;

@@ -294,15 +294,21 @@ namespace AstroSmash.Tests
             Assert.Equal(sound + 1, run.AstroSmash.PreviousSaveGameData.SoundLevel);
         }
 
+        /// <summary>Drops an acid drop on the ship, once it can be hit again.</summary>
+        private static IEnumerable HitTheShip(GameRun run, GameScreen game)
+        {
+            TankObject tank = GameRun.Get<TankObject>(game, "tank");
+            foreach (object step in run.Until(() => !tank.UpdateColorRequired, 600, "the ship to be hit again")) yield return step;
+            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
+            drop.Position = tank.Position + new Vector2(45, 10);
+            game.acidDropManager.DropAcidDrop(drop);
+        }
+
         /// <summary>Loses the ship's last life to an acid drop dropped on it.</summary>
         private static IEnumerable LoseTheLastLife(GameRun run, GameScreen game)
         {
-            TankObject tank = GameRun.Get<TankObject>(game, "tank");
             GameRun.Set(game, "lives", 1);
-            foreach (object step in run.Until(() => !tank.UpdateColorRequired, 600, "the ship to be hit again")) yield return step;
-            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
-            drop.Position = tank.Position + new Microsoft.Xna.Framework.Vector2(45, 10);
-            game.acidDropManager.DropAcidDrop(drop);
+            foreach (object step in HitTheShip(run, game)) yield return step;
             foreach (object step in run.Until(() => game.IsGameOver, 120, "the ship hit")) yield return step;
             foreach (object step in run.Until(() => run.Screen<GameOverScreen>() != null, 900, "the game-over screen")) yield return step;
         }
@@ -322,9 +328,7 @@ namespace AstroSmash.Tests
 
             // a hit ship flashes
             TankObject tank = GameRun.Get<TankObject>(game, "tank");
-            AcidDropObject drop = game.acidDropManager.CreateGameObject() as AcidDropObject;
-            drop.Position = tank.Position + new Vector2(45, 10);
-            game.acidDropManager.DropAcidDrop(drop);
+            foreach (object step in HitTheShip(run, game)) yield return step;
             foreach (object step in run.Until(() => tank.UpdateColorRequired, 120, "the ship hit")) yield return step;
             foreach (object step in Flashes(run, () => tank.Color)) yield return step;
 
